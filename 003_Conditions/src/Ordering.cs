@@ -1,0 +1,16 @@
+namespace Conditions
+{
+    /// <summary>
+    /// Comparisons used by the rules.
+    /// </summary>
+    internal static class Ordering
+    {
+        /// <summary>
+        /// True when a is ordered before b.
+        /// </summary>
+        internal static bool C(double a, double b)
+        {
+            return a < b;
+        }
+    }
+}
