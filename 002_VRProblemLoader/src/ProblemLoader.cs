@@ -253,7 +253,7 @@ namespace VRProblemLoader
             String line;
             Int32 index = 0;
             Location depot;
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\locations.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "locations.txt" ) ) )
             {
                 int lcounter = 0;
                 while( ( line = file.ReadLine() ) != null )
@@ -293,7 +293,7 @@ namespace VRProblemLoader
 
             //BUILD TRAVEL TIME MATRIX
             TravelTime[,,] matrix = new TravelTime[1, locations.Count, locations.Count];
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\distances.txt.CAR.FINAL.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "distances.txt.CAR.FINAL.txt" ) ) )
             {
                 file.ReadLine(); //discard header line
                 while( ( line = file.ReadLine() ) != null )
@@ -357,7 +357,7 @@ namespace VRProblemLoader
             DateTime start = new DateTime( 2018, 12, 03, 0, 0, 0, 0 );
 
             //SERVICE
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\locations.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "locations.txt" ) ) )
             {
                 // A second pass over locations.txt builds one single-part job per non-depot type-1
                 // location. Its header line is skipped the same way as before.
@@ -471,7 +471,7 @@ namespace VRProblemLoader
 
             //RESOURCES
             String line;
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Resource.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Resource.txt" ) ) )
             {
                 while( ( line = file.ReadLine() ) != null )
                 {
@@ -496,7 +496,7 @@ namespace VRProblemLoader
             }
 
             //SERVICE
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 while( ( line = file.ReadLine() ) != null )
                 {
@@ -522,7 +522,7 @@ namespace VRProblemLoader
 
             //BUILD TRAVEL TIME MATRIX
             TravelTime[,,] matrix = new TravelTime[1, locations.Count, locations.Count];
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Matrix.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Matrix.txt" ) ) )
             {
                 while( ( line = file.ReadLine() ) != null )
                 {
@@ -595,7 +595,7 @@ namespace VRProblemLoader
 
             int jobSkipped = 0;
             //SERVICE
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 int lc = 0;
                 while( ( line = file.ReadLine() ) != null )
@@ -688,7 +688,7 @@ namespace VRProblemLoader
             }           
 
             //PEOPLE (RESOURCE)
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Resource.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Resource.txt" ) ) )
             {
                 while( ( line = file.ReadLine() ) != null )
                 {
@@ -745,9 +745,9 @@ namespace VRProblemLoader
 
             // Each row passes its first two columns, in file order, to SetNotAssign. A bad row is
             // logged and the rest still load.
-            if( File.Exists( directory + "\\NotAssign.txt" ) )
+            if( File.Exists( Path.Combine( directory, "NotAssign.txt" ) ) )
             {
-                using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\NotAssign.txt" ) )
+                using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "NotAssign.txt" ) ) )
                 {
                     while( ( line = file.ReadLine() ) != null )
                     {
@@ -769,9 +769,9 @@ namespace VRProblemLoader
             }
 
             // Each row is a job id followed by a resource id that the job is pinned to.
-            if( File.Exists( directory + "\\FixAssign.txt" ) )
+            if( File.Exists( Path.Combine( directory, "FixAssign.txt" ) ) )
             {
-                using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\FixAssign.txt" ) )
+                using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "FixAssign.txt" ) ) )
                 {
                     while( ( line = file.ReadLine() ) != null )
                     {
@@ -820,7 +820,7 @@ namespace VRProblemLoader
 
             //RESOURCES
             String line;
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Resource.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Resource.txt" ) ) )
             {
                 while( ( line = file.ReadLine() ) != null )
                 {
@@ -840,7 +840,7 @@ namespace VRProblemLoader
             }
 
             //SERVICE
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 while( ( line = file.ReadLine() ) != null )
                 {
@@ -864,7 +864,7 @@ namespace VRProblemLoader
 
             //BUILD TRAVEL TIME MATRIX
             TravelTime[,,] matrix = new TravelTime[1, locations.Count, locations.Count];
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Matrix.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Matrix.txt" ) ) )
             {
                 while( ( line = file.ReadLine() ) != null )
                 {
@@ -927,7 +927,7 @@ namespace VRProblemLoader
 
             int jobSkipped = 0;
             //SERVICE
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 int lc = 0;
                 while( ( line = file.ReadLine() ) != null )
@@ -995,7 +995,7 @@ namespace VRProblemLoader
             }
 
             //PEOPLE (RESOURCE)
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Resource.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Resource.txt" ) ) )
             {
                 while( ( line = file.ReadLine() ) != null )
                 {
@@ -1049,9 +1049,9 @@ namespace VRProblemLoader
                 file.Close();
             }
 
-            if( File.Exists( directory + "\\NotAssign.txt" ) )
+            if( File.Exists( Path.Combine( directory, "NotAssign.txt" ) ) )
             {
-                using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\NotAssign.txt" ) )
+                using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "NotAssign.txt" ) ) )
                 {
                     while( ( line = file.ReadLine() ) != null )
                     {
@@ -1072,9 +1072,9 @@ namespace VRProblemLoader
                 }
             }
 
-            if( File.Exists( directory + "\\FixAssign.txt" ) )
+            if( File.Exists( Path.Combine( directory, "FixAssign.txt" ) ) )
             {
-                using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\FixAssign.txt" ) )
+                using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "FixAssign.txt" ) ) )
                 {
                     while( ( line = file.ReadLine() ) != null )
                     {
@@ -1124,7 +1124,7 @@ namespace VRProblemLoader
 
             //LOCATIONS
             String line;
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Resource.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Resource.txt" ) ) )
             {
                 int lcounter = 0;
                 while( ( line = file.ReadLine() ) != null )
@@ -1149,7 +1149,7 @@ namespace VRProblemLoader
                 file.Close();
             }
 
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 while( ( line = file.ReadLine() ) != null )
@@ -1191,7 +1191,7 @@ namespace VRProblemLoader
 
             //BUILD TRAVEL TIME MATRIX
             TravelTime[,,] matrix = new TravelTime[1, locations.Count, locations.Count];
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Matrix.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Matrix.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 while( ( line = file.ReadLine() ) != null )
@@ -1251,7 +1251,7 @@ namespace VRProblemLoader
                 Console.WriteLine( "Warning: Missing " + missed + " travel times from matrix" );
 
             //BASE DATE
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 // The base date comes from the delivery date in column 1 of the first data row. It
@@ -1272,7 +1272,7 @@ namespace VRProblemLoader
 
             //ADD JOBS AND RESOURCES
             int jobSkipped = 0;
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 int lcounter = 0;
@@ -1397,7 +1397,7 @@ namespace VRProblemLoader
                 file.Close();
             }
 
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Resource.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Resource.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 while( ( line = file.ReadLine() ) != null )
@@ -1475,7 +1475,7 @@ namespace VRProblemLoader
                 }
             }
             // Each row is a resource name and an identifier, passed as they are to SetAllowAssign.
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\ResourceSkills.txt" ) ) //field/skillsets
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "ResourceSkills.txt" ) ) ) //field/skillsets
             {
                 file.ReadLine(); //headers
                 while( ( line = file.ReadLine() ) != null )
@@ -1523,7 +1523,7 @@ namespace VRProblemLoader
 
             //LOCATIONS
             String line;
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Resource.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Resource.txt" ) ) )
             {
                 int lcounter = 0;
                 while( ( line = file.ReadLine() ) != null )
@@ -1546,7 +1546,7 @@ namespace VRProblemLoader
                 file.Close();
             }
 
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 while( ( line = file.ReadLine() ) != null )
@@ -1585,7 +1585,7 @@ namespace VRProblemLoader
 
             //BUILD TRAVEL TIME MATRIX
             TravelTime[,,] matrix = new TravelTime[1, locations.Count, locations.Count];
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Matrix.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Matrix.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 while( ( line = file.ReadLine() ) != null )
@@ -1640,7 +1640,7 @@ namespace VRProblemLoader
 
             //BASE DATE
             DateTime baseDate = new DateTime();
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 String[] split = file.ReadLine().Split( splitter, StringSplitOptions.None );
@@ -1658,7 +1658,7 @@ namespace VRProblemLoader
 
             //ADD JOBS AND RESOURCES
             int jobSkipped = 0;
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Jobs.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Jobs.txt" ) ) )
             {
                 int lcounter = 0;
                 file.ReadLine(); //headers
@@ -1768,7 +1768,7 @@ namespace VRProblemLoader
                 file.Close();
             }
 
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\Resource.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "Resource.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 while( ( line = file.ReadLine() ) != null )
@@ -1838,7 +1838,7 @@ namespace VRProblemLoader
                 }
             }
 
-            using( System.IO.StreamReader file = new System.IO.StreamReader( directory + "\\ResourceSkills.txt" ) )
+            using( System.IO.StreamReader file = new System.IO.StreamReader( Path.Combine( directory, "ResourceSkills.txt" ) ) )
             {
                 file.ReadLine(); //headers
                 while( ( line = file.ReadLine() ) != null )
