@@ -277,6 +277,7 @@ namespace SimpleFramework
             MenuItemShiftBrush.GradientStops.Add(new SGradientStop(menuShadowOffsetBottom, 1));
 
             GridSplitterBrush = SBrushes.LightGray;
+            BorderBrush = SBrushes.LightGray;
 
             DisabledControlForegroundBrush = new SSolidColorBrush(SColor.FromArgb(38, 0, 0, 0));
             DisabledControlBorderPen = new SPen(new SSolidColorBrush(SColor.FromArgb(38, 0, 0, 0)), 0.5);
@@ -294,6 +295,7 @@ namespace SimpleFramework
         public SBrush BackgroundBrush { get; set; }
         public SColor TblHeaderBackgroundColor { get; set; }
         public SBrush ForegroundBrush { get; set; }
+        public SBrush BorderBrush { get; set; }
 
         public SBrush StatusbarBackground { get; set; }
 

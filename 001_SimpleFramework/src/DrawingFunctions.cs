@@ -9,9 +9,9 @@ internal class DrawingFunctions
         drawingContext.DrawLine(pen, point1, point2);
     }
 
-    internal static void DrawRectangle(IDrawingContext drawingContext, SBrush brush, SPen pen, SRect rect)
+    internal static void DrawRectangle(IDrawingContext drawingContext, SBrush fill, SPen stroke, SRect rect)
     {
-        drawingContext.DrawRectangle(brush, pen, rect);
+        drawingContext.DrawRectangle(fill, stroke, rect);
     }
 
     internal static void DrawGlyphRun(IDrawingContext drawingContext, SBrush brush, SGlyphTypeface glyphTypeface, int bidiLevel, bool isSideways, double renderingEmSize, ushort[] glyphIndices, SPoint baselineOrigin, double[] advanceWidths)

@@ -103,6 +103,7 @@ namespace SimpleFramework
         public event EventHandler<SimpleTextCompositionEventArgs> TextInput;
         public event EventHandler<SimpleDragEventArgs> Drop;
         public event EventHandler<SimpleKeyboardFocusChangedEventArgs> LostKeyboardFocus;
+        public event EventHandler<SimpleKeyboardFocusChangedEventArgs> GotKeyboardFocus;
 
         protected virtual void OnMouseLeave(object sender, SimpleMouseEventArgs e) { }
 
@@ -213,6 +214,11 @@ namespace SimpleFramework
             LostKeyboardFocus?.Invoke(this, e);
             if (e.Handled) return;
             OnLostKeyboardFocus(this, e);
+        }
+
+        internal void RaiseGotKeyboardFocusEvent(SimpleKeyboardFocusChangedEventArgs e)
+        {
+            GotKeyboardFocus?.Invoke(this, e);
         }
 
         internal int ChildCount { get { return children.Count; } }

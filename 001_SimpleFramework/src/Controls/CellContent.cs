@@ -142,6 +142,7 @@ namespace SimpleFramework.Controls
 			Image = 3,
 			ClickableText = 4,
 			DynamicImage = 5,
+			FrameworkElement = 6,
 		}
 
 		// Summary:

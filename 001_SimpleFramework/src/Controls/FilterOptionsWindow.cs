@@ -23,7 +23,7 @@ namespace SimpleFramework.Controls
 
 		private bool searchBoxReceivedFocus;
 
-		public FilterOptionsWindow(ReadOnlyTable table, TableColumn column, SRect columnCanvasPos)
+		public FilterOptionsWindow(ReadOnlyTable table, TableColumn column, SRect columnCanvasPos) : base(MainSimpleWindow.Current)
 		{
 			// Grid rows: 0-1 sort items, 2 separator, 3 clear filter, 4 separator, 5 search box, 6
 			// value list (star height takes the remaining space), 7 OK/Cancel.
@@ -224,7 +224,7 @@ namespace SimpleFramework.Controls
 			if (position.x < 0 || position.y < 0
 				|| position.x + WindowSize.Width > MainSimpleWindow.Current.WindowSize.Width)
 			{
-				CenterOnMainWindow();
+				CenterOnParent();
 			}
 			else
 			{

@@ -12,8 +12,8 @@ public class LinkedScrollableTables
     private List<VirtualTable> horizontallyLinkedTables;
     private List<VirtualTable> verticallyLinkedTables;
 
-    public SimpleScrollBar VerticalScrollBar { get; private set; }
-    public SimpleScrollBar HorizontalScrollBar { get; private set; }
+    internal SimpleScrollBar VerticalScrollBar { get; private set; }
+    internal SimpleScrollBar HorizontalScrollBar { get; private set; }
 
     /// <summary>
     /// The same thickness is used for both scroll bars.
@@ -48,7 +48,7 @@ public class LinkedScrollableTables
     private void VerticalScrollBar_Scroll(object sender, SimpleScrollbarEventArgs e)
     {
         // EndScroll is skipped; the value has already been applied by the earlier scroll events.
-        if (e.ScrollEventType == SimpleScrollEventType.EndScroll) return;
+        if (e.ScrollEventType == SimpleScrollbarEventType.EndScroll) return;
 
         if (verticallyLinkedTables == null || verticallyLinkedTables.Count == 0) return;
 
@@ -149,7 +149,7 @@ public class LinkedScrollableTables
 
     private void HorizontalScrollBar_Scroll(object sender, SimpleScrollbarEventArgs e)
     {
-        if (e.ScrollEventType == SimpleScrollEventType.EndScroll) return;
+        if (e.ScrollEventType == SimpleScrollbarEventType.EndScroll) return;
 
         if (horizontallyLinkedTables == null || horizontallyLinkedTables.Count == 0) return;
 

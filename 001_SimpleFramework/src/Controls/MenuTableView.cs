@@ -1,5 +1,5 @@
-using Dravonex.Graphics.Drawing.Image;
 using SimpleFramework.Media;
+using System.Collections.Generic;
 
 namespace SimpleFramework.Controls
 {

@@ -280,7 +280,10 @@ namespace SimpleFramework.Controls {
 				return;
 			}
 			// The sort order cycles None -> Ascending -> Descending -> Ascending.
-			var newSort = GetNextSort(column.Sorted);
+			SortColumn(column, GetNextSort(column.Sorted));
+		}
+
+		internal void SortColumn(TableColumn column, TableColumn.SortOrder newSort) {
 			// Only one column shows a sort indicator at a time, so every other column is cleared
 			// first.
 			for (int c = 0; c < ColumnSet.Columns.Length; c++) {
@@ -304,6 +307,25 @@ namespace SimpleFramework.Controls {
 			OnColumnSorted(new ColumnUpdatedEventArgs { Column = column });
 		}
 
+		/// <summary>
+		/// Sets (add) or clears the column's value filter, then re-applies the filters of every
+		/// column to the table's filterable row sets and redraws. With addToExisting the filter is
+		/// added beside the column's earlier ones instead of replacing them.
+		/// </summary>
+		internal void AddRemoveFilter(bool add, TableColumn column, Dictionary<string, FilterRow> filter, bool addToExisting) {
+			if (!add || !addToExisting)
+				column.Filters.Clear();
+			if (add)
+				column.Filters.Add(new Dictionary<string, FilterRow>(filter));
+			var filteredColumns = new List<TableColumn>();
+			foreach (var col in ColumnSet.Columns)
+				if (col.IsFiltered)
+					filteredColumns.Add(col);
+			foreach (var rowSet in tableDataSource.RowSets)
+				(rowSet as FilterableRowSet)?.ApplyFilter(filteredColumns);
+			Redraw(true);
+		}
+
 		internal virtual void OnHighlightedRowChanged(HighlightedRowChangedEventArgs e) {
 			HighlightedRowChanged?.Invoke(this, e);
 		}
@@ -320,10 +342,10 @@ namespace SimpleFramework.Controls {
 		internal static TableColumn.SortOrder GetNextSort(TableColumn.SortOrder sorted) {
 			if (sorted == TableColumn.SortOrder.None) {
 				return TableColumn.SortOrder.Ascending;
-			} else if (sorted == TableColumn.SortOrder.Decscending) {
+			} else if (sorted == TableColumn.SortOrder.Descending) {
 				return TableColumn.SortOrder.Ascending;
 			} else {
-				return TableColumn.SortOrder.Decscending;
+				return TableColumn.SortOrder.Descending;
 			}
 		}
 
@@ -348,7 +370,7 @@ namespace SimpleFramework.Controls {
 			// Keyboard focus is taken on every button press, but only the left button goes on to
 			// the hit tests below.
 			SetKeyboardFocus();
-			if (e.ChangedButton != SimpleMouseButton.Left) {
+			if (e.ChangedButton != SMouseButton.Left) {
 				return;
 			}
 			var senderCE = (SimpleFrameworkElement)sender;

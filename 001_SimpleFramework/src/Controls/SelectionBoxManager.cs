@@ -11,6 +11,11 @@ namespace SimpleFramework.Controls
     {
         #region Static State
         /// <summary>
+        /// Corner radius of the drawn selection box.
+        /// </summary>
+        internal const double SelectionBoxReducedCornerRadius = 2;
+
+        /// <summary>
         /// Lazily created single instance; at most one selection box is shown at a time.
         /// </summary>
         static SelectionBoxManager current;

@@ -48,6 +48,46 @@ namespace SimpleFramework.Controls
     }
 
 
+    /// <summary>
+    /// Lays out child elements in rows and columns of pixel or star lengths.
+    /// </summary>
+    internal class SimpleGrid : SimpleFrameworkElement
+    {
+        internal SimpleGrid(int rows, int columns)
+        {
+        }
+
+        internal void SetColWidth(int col, double width, SimpleGridLength length)
+        {
+        }
+
+        internal void SetRowHeight(int row, double height, SimpleGridLength length)
+        {
+        }
+
+        internal void SetCellContent(int row, int col, SimpleFrameworkElement element)
+        {
+        }
+
+        protected override void OnDraw(SPoint oldOrigin, SSize oldContainerSize, SPoint newOrigin, SSize newContainerSize)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Base of the grid splitters: a bar of the given brush and thickness.
+    /// </summary>
+    internal class SimpleGridSplitter : SimpleFrameworkElement
+    {
+        internal SimpleGridSplitter(SBrush backgroundBrush, double thickness, bool isHorizontal)
+        {
+        }
+
+        protected override void OnDraw(SPoint oldOrigin, SSize oldContainerSize, SPoint newOrigin, SSize newContainerSize)
+        {
+        }
+    }
+
     //  Grid splitter, in a actual UI framework such as WPF, these would have stylable templates. Here we just cook something up using user-supplied resources (brush and thickness)
     internal class VerticalGridSplitter : SimpleGridSplitter
     {

@@ -7,6 +7,7 @@ namespace SimpleFramework.Controls
         internal double Height { get; set; }
         internal double Width { get; set; }
         internal GeometryImage Image { get; set; } = null;
+        internal bool Enabled { get; set; } = true;
         internal SimpleThickness Margin { get; set; } = new SimpleThickness(0);
         public override SRect BoundingBox => boundingBox;
         private SRect boundingBox;
@@ -47,7 +48,7 @@ namespace SimpleFramework.Controls
             boundingBox = new SRect(contentOffsetX, contentOffsetY, actualSize.Width, actualSize.Height);
             SPoint imageTopLeft = new SPoint(contentOffsetX, contentOffsetY);
             // The image is scaled to the laid out size, not its own size.
-            Image.DrawImage(drawingContext, imageTopLeft, true, actualSize.Width, actualSize.Height); // Use normal colors for image
+            Image.DrawImage(drawingContext, imageTopLeft, Enabled, actualSize.Width, actualSize.Height); // Use normal colors for image
 
 
             drawingContext.Close();

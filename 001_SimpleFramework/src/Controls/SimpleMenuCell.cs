@@ -69,7 +69,7 @@ namespace SimpleFramework.Controls
             // Not enough height to begin with.
             if (minimumHeight > cellHeight)
             {
-                return new DrawingResult(rendered: false, origin: new SPoint(), width: actualWidth, minimumWidth: minimumWidth, height: height, minimumHeight: minimumHeight);
+                return new DrawingResult(false, new SPoint(), actualWidth, minimumWidth, height, minimumHeight);
             }
 
             // Align inside content area
@@ -120,7 +120,7 @@ namespace SimpleFramework.Controls
                 DrawingFunctions.DrawLine(drawingContext, new SPen(contentForeground, height), origin, new SPoint(origin.X + actualWidth, origin.Y));
             }
 
-            return new DrawingResult(rendered: true, origin: origin, width: actualWidth, minimumWidth: minimumWidth, height: height, minimumHeight: minimumHeight);
+            return new DrawingResult(true, origin, actualWidth, minimumWidth, height, minimumHeight);
         }
 
 

@@ -1,6 +1,5 @@
 #nullable disable
 using System;
-using SimpleFramework.Controls.Primitives;
 
 namespace SimpleFramework.Controls
 {

@@ -324,7 +324,7 @@ namespace SimpleFramework.Controls
             else
             {
                 DrawingFunctions.DrawTopRoundedRectangle(drawingContext, background, isSelected ? null : outlinePen,
-                    tabRect, RoundedTabsCornerRadius, right: true);
+                    tabRect, RoundedTabsCornerRadius, showBottomLine: true);
             }
 
 
@@ -343,7 +343,7 @@ namespace SimpleFramework.Controls
                 {
                     // Selected just draws the outline
                     DrawingFunctions.DrawTopRoundedRectangle(drawingContext, null, outlinePen,
-                        tabRect, RoundedTabsCornerRadius, right: false);
+                        tabRect, RoundedTabsCornerRadius, showBottomLine: false);
                 }
             }
 

@@ -38,7 +38,22 @@ namespace SimpleFramework.Controls
 		private double leftPadding = 3.0;
 		private double edgeSpace = 5.0;
 		private bool NoClip;
-		internal string Text { get; set; } = "";
+		private string text = "";
+		internal string Text
+		{
+			get { return text; }
+			set
+			{
+				if (text == value) return;
+				text = value;
+				TextChanged?.Invoke(this, new SimpleTextChangedEventArgs(value));
+			}
+		}
+
+		/// <summary>
+		/// Raised whenever Text takes a new value.
+		/// </summary>
+		internal event EventHandler<SimpleTextChangedEventArgs> TextChanged;
 
 		internal SimpleThickness Margin = new SimpleThickness(1.0);
 
@@ -1902,7 +1917,7 @@ namespace SimpleFramework.Controls
 		/// </summary>
 		protected override void OnScroll(object sender, ScrollableElementEventArgs e)
 		{
-			if (e.ScrollEventType == ScrollEventType.HorizontalUnits)
+			if (e.ScrollEventType == ScrollableElementEventType.HorizontalUnits)
 			{
 				this.ScrollHorizontal(e.Delta);
 			}

@@ -311,7 +311,7 @@ internal class TableBodyBase : VirtualTable
             for (int rowIndex = endRow; rowIndex >= firstRow; rowIndex--)
             {
                 var cellContent = GetCellContent(rowIndex, columnIndex);
-                if (cellContent.Spanned == CellContent.SpannedState.None)
+                if (cellContent.Spanned == CellContent.SpannedState.NotSpanned)
                 {
                     AddCellVisuals(tile, rowIndex, columnIndex);
                 }
@@ -349,7 +349,7 @@ internal class TableBodyBase : VirtualTable
         return new(row, col);
     }
 
-    protected override (double x0, double x1) GetCellHorizontalContentBounds(int row, int col)
+    protected override (double L, double R) GetCellHorizontalContentBounds(int row, int col)
     {
         return GetCellHorizontalContentBounds(row, col, table.GetColumnContentBounds(col));
     }
@@ -382,7 +382,7 @@ internal class TableBodyBase : VirtualTable
         return (bounds.x0, x1);
     }
 
-    protected override (double y0, double y1) GetCellVerticalContentBounds(int row, int col)
+    protected override (double T, double B) GetCellVerticalContentBounds(int row, int col)
     {
         // With fixed row height, rowspan is ignored and every cell is one default row tall.
         if (rowSet.FixedRowHeight)
@@ -396,7 +396,7 @@ internal class TableBodyBase : VirtualTable
         return (y0, y0 + GetRowSpanHeight(row, cell.rowspan));
     }
 
-    protected override (double w, double h) GetCellSize(int row, int col)
+    protected override (double W, double H) GetCellSize(int row, int col)
     {
         double width = 0;
         double height;
@@ -427,7 +427,7 @@ internal class TableBodyBase : VirtualTable
         if (!tc.Visible)
             return new List<TableCellVisual>();
         var cell = GetCellContent(row, col);
-        if (cell.Spanned != CellContent.SpannedState.None)
+        if (cell.Spanned != CellContent.SpannedState.NotSpanned)
             return new List<TableCellVisual>();
         TableCellVisual cellVisual;
         if (cell.CellContentType == CellContent.ContentType.ClickableText)
@@ -689,13 +689,13 @@ internal class TableBodyBase : VirtualTable
         {
             return -1;
         }
-        return ConvertYCoordToRowIndexAndTopEdge(y).index;
+        return ConvertYCoordToRowIndexAndTopEdge(y).Index;
     }
     /// <summary>
     /// Walks from the cached row instead of summing from row zero. Above row zero it returns (-1,
     /// -1); past the last row it returns (RowCount, table bottom).
     /// </summary>
-    internal override (int index, double top) ConvertYCoordToRowIndexAndTopEdge(double y)
+    internal override (int Index, double Edge) ConvertYCoordToRowIndexAndTopEdge(double y)
     {
         var row = rowYcoordCache.row;
         var rowY = rowYcoordCache.rowY;
@@ -733,7 +733,7 @@ internal class TableBodyBase : VirtualTable
         {
             return -1;
         }
-        return table.ConvertXCoordToColumnIndex(x).index;
+        return table.ConvertXCoordToColumnIndex(x).colIndex;
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace SimpleFramework.Controls
 {
@@ -11,7 +12,7 @@ namespace SimpleFramework.Controls
         {
             None,
             Ascending,
-            Decscending
+            Descending
         }
         /// <summary>
         /// Width of the column in this data model
@@ -53,6 +54,14 @@ namespace SimpleFramework.Controls
         internal SortOrder Sorted = SortOrder.None;
         internal bool ExpandToContentWidth = false;
         internal bool Sortable = true;
+
+        /// <summary>
+        /// The value filters set on this column through the filter options window; a row's value
+        /// is looked up in each.
+        /// </summary>
+        internal List<Dictionary<string, FilterRow>> Filters = new List<Dictionary<string, FilterRow>>();
+
+        internal bool IsFiltered => Filters.Count > 0;
         internal TableColumn(string title, double width, bool visible,
              ColumnHorizontalAlignment headerAlignment, ColumnHorizontalAlignment alignment, int index)
         {

@@ -491,7 +491,7 @@ namespace SimpleFramework.Controls
             }
             else
             {
-                if(e.ChangedButton == SimpleMouseButton.Left)
+                if(e.ChangedButton == SMouseButton.Left)
                 {
                     // A left click while a box is visible only clears the box; a second click is
                     // needed to select a cell.
@@ -663,7 +663,7 @@ namespace SimpleFramework.Controls
             {
                 return;
             }
-            if (e.ScrollEventType == ScrollEventType.Horizontal)
+            if (e.ScrollEventType == ScrollableElementEventType.Horizontal)
             {
                 ScrollHorizontal(e.Delta);
             }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SimpleFramework.Media;
 namespace SimpleFramework.Input
 {
@@ -35,6 +36,15 @@ namespace SimpleFramework.Input
                     if (oldVal != null)
                     {
                         oldVal.RaiseLostKeyboardFocusEvent(new SimpleKeyboardFocusChangedEventArgs()
+                        {
+                            OldFocus = oldVal,
+                            NewFocus = value,
+                        });
+                    }
+
+                    if (value != null)
+                    {
+                        value.RaiseGotKeyboardFocusEvent(new SimpleKeyboardFocusChangedEventArgs()
                         {
                             OldFocus = oldVal,
                             NewFocus = value,
