@@ -1,14 +1,15 @@
 namespace SimpleFramework.Controls
 {
     /// <summary>
-    /// Icons used by the table's filter options window.
+    /// Icons used by the table's filter options window. Their art is missing, so each is a blank
+    /// 16x16 placeholder that keeps the icon's place in the layout.
     /// </summary>
     internal static class TableImageResources
     {
-        internal static GeometryImage SortAscending { get; }
+        internal static GeometryImage SortAscending { get; } = new GeometryImage(new SSize(16, 16), "Sort ascending");
 
-        internal static GeometryImage SortDescending { get; }
+        internal static GeometryImage SortDescending { get; } = new GeometryImage(new SSize(16, 16), "Sort descending");
 
-        internal static GeometryImage DeleteFilter2026 { get; }
+        internal static GeometryImage DeleteFilter2026 { get; } = new GeometryImage(new SSize(16, 16), "Delete filter");
     }
 }
