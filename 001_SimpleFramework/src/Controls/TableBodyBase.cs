@@ -434,6 +434,10 @@ internal class TableBodyBase : VirtualTable
         {
             cellVisual = new TableItemVisual(cell.Object, row, col, (int)VirtualCanvasLayers.Cell);
         }
+        else if (cell.CellContentType == CellContent.ContentType.FrameworkElement)
+        {
+            cellVisual = new TableFrameworkElement((SimpleFrameworkElement)cell.Object, row, col, (int)VirtualCanvasLayers.Cell);
+        }
         else
         {
             cellVisual = new TableCellVisual(row, col, (int)VirtualCanvasLayers.Cell);
@@ -546,6 +550,15 @@ internal class TableBodyBase : VirtualTable
             result = ((IDynamicTableImage)cell.Object).DrawContent(drawingContext,
                 left, top, width, overallHorizontaAlignment, height, leftPad, rightPad, visualEmpty,
                 CellYPadding, CellYPadding, style);
+        }
+        else if (cell.CellContentType == CellContent.ContentType.FrameworkElement)
+        {
+            // The element is laid out over the cell inside its paddings and shown through the
+            // cell's visual (VirtualCanvas.AddVisual); it is drawn only, the body takes its input.
+            var element = (SimpleFrameworkElement)cell.Object;
+            element.Parent = this;
+            element.Redraw(new SPoint(Container.X + left + leftPad, Container.Y + top),
+                new SSize(Math.Max(0, width - leftPad - rightPad), height));
         }
         else if (cell.CellContentType == CellContent.ContentType.Header)
         {

@@ -126,14 +126,22 @@ namespace SimpleFramework.Controls
             AddRemoveTiles();
         }
 
+        /// <summary>
+        /// A visual that carries a framework element (a table cell showing one) brings the
+        /// element's own visuals along with it.
+        /// </summary>
         protected void AddVisual(TileVisual visual)
         {
             AddDrawingVisual(visual, visual.zIndex);
+            if (visual is ISimpleFrameworkElementWrapper wrapper)
+                ConnectToVisualTree(wrapper.FrameworkElement.ContainerVisual, visual.zIndex);
         }
 
         protected virtual void RemoveVisual(TileVisual visual)
         {
             RemoveDrawingVisual(visual, visual.zIndex);
+            if (visual is ISimpleFrameworkElementWrapper wrapper)
+                DisconnectFromVisualTree(wrapper.FrameworkElement.ContainerVisual, visual.zIndex);
 
             if (visual.RefCount > 0)
                 Console.WriteLine("Warning: Removing Visual with refcount > 0");
