@@ -48,7 +48,7 @@ namespace SimpleFramework.Controls
             boundingBox = new SRect(contentOffsetX, contentOffsetY, actualSize.Width, actualSize.Height);
             SPoint imageTopLeft = new SPoint(contentOffsetX, contentOffsetY);
             // The image is scaled to the laid out size, not its own size.
-            Image.DrawImage(drawingContext, imageTopLeft, Enabled, actualSize.Width, actualSize.Height); // Use normal colors for image
+            Image.DrawImage(drawingContext, imageTopLeft, Enabled, actualSize.Width, actualSize.Height); // Faded colours when not enabled
 
 
             drawingContext.Close();
