@@ -282,6 +282,7 @@ namespace SimpleFramework.Controls
 			if (this.menuOpenItem == button)
 			{
 				SimpleContextMenu.Close();
+				this.menuOpenItem = null;
 			}
 			else
 			{
@@ -315,7 +316,10 @@ namespace SimpleFramework.Controls
 
 		void MenuClosed(object sender, EventArgs e)
 		{
-			this.menuOpenItem = null;
+			// A press on the open menu's own button closes the menu before the button's Click
+			// runs; the button stays marked so that Click takes the press as the closing click.
+			if (this.MouseOverItem != this.menuOpenItem)
+				this.menuOpenItem = null;
 			this.Refresh();
 		}
 	}
