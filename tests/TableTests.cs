@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PlatformStub;
+using SimpleFramework;
+using SimpleFramework.Controls;
+using SimpleFramework.Input;
+using SimpleFramework.Media;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The table stack (ScrollableTable, ReadOnlyTable, header and body canvases, row sets and data
+    /// sources) driven through the platform stand-in: window 300 (or 301) x 200, header row 20,
+    /// body rows 18, Arial 11 at 5.5 units a character.
+    /// </summary>
+    [Collection("UI")]
+    public class TableTests
+    {
+        static StubInputInterface Input => StubPlatform.Input;
+
+        /// <summary>
+        /// A text table whose cell (r, c) reads "r{r}c{c}", each column 50 wide.
+        /// </summary>
+        static TextTableDataSource Source(int rows, params string[] titles)
+        {
+            var ds = new TextTableDataSource(titles.Select((t, c) => new TableColumn(t, 50, c)).ToArray());
+            for (int r = 0; r < rows; r++)
+                ds.bodyRowSet.AddRow(titles.Select((t, c) => new ContentAndStyle("r" + r + "c" + c)).ToArray());
+            return ds;
+        }
+
+        static ScrollableTable Show(Func<TableDataSource> source, Action<ScrollableTable> setup = null, double width = 300)
+        {
+            var main = StubPlatform.Start(width, 200, "Tables");
+            return StubPlatform.Invoke(() =>
+            {
+                SelectionBoxManager.Current.Clear();
+                var table = new ScrollableTable(source());
+                setup?.Invoke(table);
+                main.AddChild(table);
+                StubPlatform.Graphics.SetSize(width, 200);
+                return table;
+            });
+        }
+
+        static string[] Painted(string kind) => StubPlatform.Paint().Split('\n').Where(l => l.StartsWith(kind)).ToArray();
+
+        static void Drag(double x0, double y0, double x1, double y1)
+        {
+            Input.Move(x0, y0);
+            Input.Press();
+            Input.Move(x1, y1);
+            Input.Release();
+        }
+
+        static string Copy()
+        {
+            StubPlatform.Window.Clipboard.Text = null;
+            Input.Key(SKey.C, SKey.LeftCtrl);
+            return StubPlatform.Window.Clipboard.Text?.Replace(Environment.NewLine, "\n");
+        }
+
+        /// <summary>
+        /// 50 rows whose heights can grow; cell (1, 0) has two lines, cell (0, 2) is too long for
+        /// its column.
+        /// </summary>
+        class GrowingRows : RowSet
+        {
+            readonly Dictionary<int, double> heights = new Dictionary<int, double>();
+
+            internal GrowingRows() : base(18) { TableHeight = 18 * RowCount; }
+
+            internal override int RowCount => 50;
+            internal override bool FixedRowHeight => false;
+            internal override double GetRowHeight(int row) => heights.TryGetValue(row, out var h) ? h : DefaultRowHeight;
+            internal override void SetRowHeight(int row, double height) => heights[row] = height;
+
+            internal override CellContent GetCellContent(int row, int col) => new CellContent(CellContent.ContentType.Text,
+                row == 1 && col == 0 ? "first line is long enough\nsecond" : row == 0 && col == 2 ? "a long text that cannot fit" : "r" + row + "c" + col);
+        }
+
+        class GrowingSource : TableDataSource
+        {
+            internal override ColumnSet ColumnSet { get; }
+            internal override RowSet[] RowSets { get; }
+
+            internal GrowingSource()
+            {
+                ColumnSet = new ColumnSet(new[] { new TableColumn("A", 50, 0) { ExpandToContentWidth = true }, new TableColumn("B", 50, 1), new TableColumn("C", 50, 2) });
+                RowSets = new RowSet[] { new HeaderRowSet(this, 20), new GrowingRows() };
+            }
+        }
+
+        [Fact]
+        public void ShowsViewportTilesWithTrimmedTextInColumnsThatFillAndGrow()
+        {
+            SizeChangedEventArgs grown = null;
+            var table = Show(() => new GrowingSource(), t => t.Table.TableBodySizeChanged += (s, e) => grown = e, 301);
+
+            // 151 spare units: 51 to the first column, 50 to the others; A then grows to its text.
+            Assert.Equal(new[] { 146.0, 100, 100 }, table.Table.ColumnSet.Columns.Select(c => c.Width));
+            Assert.Equal(346, grown.NewWidth);
+            Assert.Equal(50 * 18 + 12, grown.NewHeight);
+            Assert.Contains("Text 4,40.35 137.5x25.3 \"first line is long enough\nsecond\"", StubPlatform.Paint());
+            var texts = Painted("Text");
+            Assert.Contains("Text 250,22.68 93.5x12.65 \"a long text that…\"", texts);
+            Assert.Contains("Text 193.25,3.68 5.5x12.65 \"B\"", texts);
+            Assert.NotNull(table.Table.Body.GetCachedVisuals(5, 1));
+            Assert.Null(table.Table.Body.GetCachedVisuals(40, 1));
+        }
+
+        [Fact]
+        public void TextTableBuiltInCodeDrawsPerCellStyles()
+        {
+            Show(() =>
+            {
+                var style = new CellStyle { BackgroundColor = SColors.Black, TextHorizontalAlignment = ColumnHorizontalAlignment.Right, TextUnderline = true, ForegroundPen = new SPen(SBrushes.Red, 1) };
+                var ds = new TextTableDataSource(new[] { new TableColumn("Name", 50, 0), new TableColumn("Qty", 50, 1) });
+                ds.bodyRowSet.AddRow(new[] { new ContentAndStyle("a"), new ContentAndStyle("12", style) });
+                ds.bodyRowSet.AddRow(new[] { new ContentAndStyle("b") });
+                Assert.Equal(36, ds.bodyRowSet.TableHeight);
+                return ds;
+            });
+
+            var lines = StubPlatform.Paint().Split('\n');
+            Assert.Contains("Text 64,3.68 22x12.65 \"Name\"", lines);
+            Assert.Contains("Rectangle 150,20 150x18", lines);
+            Assert.Contains("Text 285,22.68 11x12.65 \"12\"", lines);
+            Assert.Contains("Line 285,35.33 11x0", lines);
+            Assert.Contains("Text 4,40.68 5.5x12.65 \"b\"", lines);
+            Assert.Contains("Text 154,40.68 0x12.65 \"\"", lines);
+        }
+
+        [Fact]
+        public void WheelOverBodyAndBarsScrollAndHeaderFollowsHorizontally()
+        {
+            var table = Show(() => Source(100, "A", "B", "C"));
+            Input.Move(50, 10);
+            Input.Wheel(-120);
+            Assert.Equal(0, table.Table.Body.ViewportTop);
+
+            Input.Move(50, 50);
+            Input.Wheel(-120);
+            Assert.Equal(18, table.Table.Body.ViewportTop);
+            Assert.Contains("Text 4,22.68 22x12.65 \"r1c0\"", Painted("Text"));
+            Input.Wheel(120);
+            Assert.Equal(0, table.Table.Body.ViewportTop);
+
+            // The horizontal thumb (the vertical bar narrows the view to 282) dragged to its end.
+            Drag(100, 190, 200, 190);
+            Assert.Equal(18, table.Table.Body.ViewportLeft);
+            Assert.Equal(18, table.Table.Header.ViewportLeft);
+            Assert.Contains("Text 29.25,3.68 5.5x12.65 \"A\"", Painted("Text"));
+        }
+
+        [Fact]
+        public void ClickingSortableHeaderCyclesAscendingDescendingAscending()
+        {
+            int sorted = 0;
+            var table = Show(() => Source(3, "A", "B"), t => t.Table.ColumnSorted += (s, e) => sorted++);
+            var column = table.Table.ColumnSet.Columns[0];
+            string Top() => Painted("Text").Single(l => l.StartsWith("Text 4,22.68"));
+
+            Input.Move(60, 10);
+            Assert.Equal(SCursorType.Hand, StubPlatform.Window.CurrentCursor);
+            Assert.Single(Painted("Geometry 104.88,7.68 10x8"));
+            Input.Click(60, 10);
+            Assert.Equal((1, TableColumn.SortOrder.Ascending), (sorted, column.Sorted));
+            Assert.EndsWith("\"r0c0\"", Top());
+            Assert.False(SelectionBoxManager.Current.IsVisible);
+            Input.Click(60, 10);
+            Assert.Equal((2, TableColumn.SortOrder.Descending), (sorted, column.Sorted));
+            Assert.EndsWith("\"r2c0\"", Top());
+            Input.Click(60, 10);
+            Assert.Equal((3, TableColumn.SortOrder.Ascending), (sorted, column.Sorted));
+
+            Input.Click(200, 10);
+            Assert.Equal(TableColumn.SortOrder.None, column.Sorted);
+            Assert.Single(Painted("Geometry").Where(l => l.EndsWith("10x8")));
+        }
+
+        [Fact]
+        public void SortingReadsANullCellAsEmpty()
+        {
+            Show(() =>
+            {
+                var ds = new TextTableDataSource(new[] { new TableColumn("A", 50, 0) });
+                foreach (var text in new[] { "b", null, "a" })
+                    ds.bodyRowSet.AddRow(new[] { new ContentAndStyle(text) });
+                return ds;
+            });
+            Input.Click(150, 10);
+            var texts = Painted("Text");
+            Assert.Contains("Text 4,40.68 5.5x12.65 \"a\"", texts);
+            Assert.Contains("Text 4,58.68 5.5x12.65 \"b\"", texts);
+        }
+    }
+}
