@@ -198,5 +198,168 @@ namespace Tests
             Assert.Contains("Text 4,40.68 5.5x12.65 \"a\"", texts);
             Assert.Contains("Text 4,58.68 5.5x12.65 \"b\"", texts);
         }
+
+        [Fact]
+        public void DraggingColumnBoundaryResizesInFillAndNonFillModes()
+        {
+            int resized = 0;
+            var table = Show(() => Source(3, "A", "B", "C"), t => t.Table.ColumnResized += (s, e) => resized++);
+            var cols = table.Table.ColumnSet.Columns;
+            Input.Move(101, 10);
+            Assert.Equal(SCursorType.SizeWE, StubPlatform.Window.CurrentCursor);
+            Drag(101, 10, 131, 10);
+            Assert.Equal(new[] { 130.0, 85, 85 }, cols.Select(c => c.Width));
+            Drag(131, 50, 111, 50);
+            Assert.Equal(new[] { 110.0, 95, 95 }, cols.Select(c => c.Width));
+            Assert.Equal(2, resized);
+            Assert.Contains("Line 110.5,0 0x20", Painted("Line"));
+
+            table = Show(() => Source(3, "A", "B", "C"), t => t.Table.ResizeColumnsToFillContainer = false);
+            Drag(148, 10, 298, 10);
+            Assert.Equal(new[] { 50.0, 50, 200 }, table.Table.ColumnSet.Columns.Select(c => c.Width));
+            Assert.Equal(300, table.Table.TableWidth);
+            Drag(101, 50, 11, 50);
+            Assert.Equal(new[] { 10.0, 10, 200 }, table.Table.ColumnSet.Columns.Select(c => c.Width));
+        }
+
+        [Fact]
+        public void ColumnIsNotResizedBelowItsMinimumWidth()
+        {
+            int resized = 0;
+            var table = Show(() => Source(3, "A", "B", "C"), t => t.Table.ColumnResized += (s, e) => resized++);
+            Drag(101, 10, 5, 10);
+            Assert.Equal(new[] { 100.0, 100, 100 }, table.Table.ColumnSet.Columns.Select(c => c.Width));
+            Assert.Equal(0, resized);
+        }
+
+        [Fact]
+        public void SelectCellsByClickDragAndEdgeResizeThenCopy()
+        {
+            var table = Show(() => Source(30, "A", "B", "C"));
+            Input.Click(150, 50);
+            Assert.Contains("RoundedRectangle 100,38 100x18", Painted("Rounded"));
+            Assert.Equal("r1c1", Copy());
+
+            Input.Move(150, 56);
+            Assert.Equal(SCursorType.SizeNS, StubPlatform.Window.CurrentCursor);
+            Drag(150, 56, 150, 100);
+            Assert.Equal("r1c1\nr2c1\nr3c1\nr4c1", Copy());
+
+            // Held past the bottom edge, the drag keeps scrolling the table.
+            Input.Move(50, 30);
+            Input.Press();
+            Input.Move(150, 100);
+            Input.Move(150, 196);
+            for (int i = 0; i < 1000 && StubPlatform.Invoke(() => table.Table.Body.ViewportTop) < 40; i++)
+                Thread.Sleep(10);
+            Input.Release();
+            Assert.True(table.ScrollViewer.VerticalScrollBar.Value >= 40);
+            var copied = Copy();
+            Assert.StartsWith("r0c0\tr0c1\nr1c0\tr1c1\n", copied);
+            Assert.Contains("\nr11c0\tr11c1", copied);
+        }
+
+        [Fact]
+        public void ClickWhileABoxIsShownOnlyRemovesTheBox()
+        {
+            Show(() => Source(5, "A", "B", "C"));
+            Input.Click(50, 30);
+            Input.Click(150, 50);
+            Assert.Empty(Painted("Rounded"));
+            Input.Click(150, 50);
+            Assert.Contains("RoundedRectangle 100,38 100x18", Painted("Rounded"));
+        }
+
+        [Fact]
+        public void RowHighlightFollowsPointerAndLinkTextClickReachesClickable()
+        {
+            int clicks = 0;
+            var changes = new List<string>();
+            Show(() =>
+            {
+                var ds = new TextTableDataSource(new[] { new TableColumn("Name", 50, 0), new TableColumn("Link", 50, 1) });
+                var link = new TableHyperlink("open", "http://example.test/");
+                link.Click += (s, e) => clicks++;
+                ds.bodyRowSet.AddRow(new[] { new ContentAndStyle("a"), new ContentAndStyle(new CellContent(CellContent.ContentType.ClickableText, link), null) });
+                ds.bodyRowSet.AddRow(new[] { new ContentAndStyle("b"), new ContentAndStyle("c") });
+                return ds;
+            }, t =>
+            {
+                t.Table.HighlightRowsOnMouseOver = true;
+                t.Table.HighlightedRowChanged += (s, e) => changes.Add(e.OldRow + ">" + e.NewRow);
+            });
+
+            Input.Move(50, 45);
+            Assert.Contains("Rectangle 0,38 300x18", Painted("Rectangle"));
+            Input.Move(50, 25);
+            Input.Leave();
+            Assert.Equal(new[] { "-1>1", "1>0", "0>-1" }, changes);
+            Assert.DoesNotContain("Rectangle 0,20 300x18", Painted("Rectangle"));
+
+            Input.Move(250, 29);
+            Assert.Equal(SCursorType.Default, StubPlatform.Window.CurrentCursor);
+            Input.Move(160, 29);
+            Assert.Equal(SCursorType.Hand, StubPlatform.Window.CurrentCursor);
+            Input.Click(160, 29);
+            Assert.Equal(1, clicks);
+            Assert.False(SelectionBoxManager.Current.IsVisible);
+            Input.Click(250, 29);
+            Assert.Equal(1, clicks);
+        }
+
+        [Fact]
+        public void TextFileLoadsIntoTableThroughDiskFile()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "alpha\r\nbeta\rgamma gamma gamma gamma gamma gamma gamma gamma gamma gamma\nend");
+            var table = Show(() =>
+            {
+                using (var reader = new DiskFile(path).CreateStreamReader())
+                    return new TextFileTableDataSource(reader.ReadToEnd(), 18);
+            });
+            File.Delete(path);
+
+            var texts = Painted("Text");
+            Assert.Equal(new[] { "alpha", "beta", "end" }, new[] { "2.68", "20.68", "56.68" }.Select(y => texts.Single(l => l.StartsWith("Text 4," + y + " ")).Split('"')[1]));
+            Assert.Contains("Text 4,38.68 324.5x12.65 \"gamma gamma gamma gamma gamma gamma gamma gamma gamma gamma\"", texts);
+            Assert.Equal(333, table.Table.ColumnSet.Columns[0].Width);
+            Assert.True(table.ScrollViewer.HorizontalScrollBar.IsVisible);
+        }
+
+        [Fact]
+        public void LinkedTablesKeepTheSameViewportTop()
+        {
+            var main = StubPlatform.Start(420, 200, "Linked");
+            ScrollableTable a = null, b = null;
+            SimplePanel Panel(double left, double width, SimpleFrameworkElement child)
+            {
+                var panel = new SimplePanel { Width = width, HorizontalAlignment = SimpleHorizontalAlignment.Left, Margin = new SimpleThickness(left, 0, 0, 0) };
+                panel.AddChild(child);
+                return panel;
+            }
+            var linked = StubPlatform.Invoke(() =>
+            {
+                a = new ScrollableTable(Source(30, "A"));
+                b = new ScrollableTable(Source(50, "B"));
+                var l = new LinkedScrollableTables(null, new List<VirtualTable> { a.Table.Body, b.Table.Body });
+                main.AddChild(Panel(0, 200, a));
+                main.AddChild(Panel(200, 200, b));
+                main.AddChild(Panel(402, 18, l.VerticalScrollBar));
+                StubPlatform.Graphics.SetSize(420, 200);
+                l.UpdateVertScrollBar();
+                l.VerticalScrollBar.Refresh();
+                return l;
+            });
+
+            // The thumb dragged to the end: the range comes from the taller table, 50 * 18 - 180.
+            Drag(410, 25, 410, 300);
+            Assert.Equal((720.0, 720.0), (a.Table.Body.ViewportTop, b.Table.Body.ViewportTop));
+            var texts = Painted("Text");
+            Assert.Contains("Text 204,184.68 27.5x12.65 \"r49c0\"", texts);
+            Assert.DoesNotContain(texts, l => l.StartsWith("Text 4,"));
+
+            StubPlatform.Invoke(() => linked.MouseWheel(1));
+            Assert.Equal((702.0, 702.0), (a.Table.Body.ViewportTop, b.Table.Body.ViewportTop));
+        }
     }
 }
