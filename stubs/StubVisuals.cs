@@ -30,9 +30,18 @@ namespace PlatformStub
 
         public override bool SnapOriginToPixels { set { SnapsOriginToPixels = value; } }
 
+        /// <summary>
+        /// Within a layer, an element's own drawings go beneath its child elements, which it
+        /// lays out after drawing itself.
+        /// </summary>
         public override void AddVisualChild(SVisual visual, int zIndex)
         {
-            Layers[zIndex].Add(visual);
+            var layer = Layers[zIndex];
+            int firstContainer = layer.FindIndex(v => v is StubContainerVisual);
+            if (visual is StubDrawingVisual && firstContainer >= 0)
+                layer.Insert(firstContainer, visual);
+            else
+                layer.Add(visual);
         }
 
         public override void RemoveVisualChild(SVisual visual, int zIndex)
