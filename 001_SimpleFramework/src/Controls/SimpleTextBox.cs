@@ -1912,12 +1912,12 @@ namespace SimpleFramework.Controls
 		}
 
 		/// <summary>
-		/// Only horizontal unit scrolls move the view. All scroll events are marked handled, so
+		/// Only horizontal scrolls move the view. All scroll events are marked handled, so
 		/// none reach the parent.
 		/// </summary>
 		protected override void OnScroll(object sender, ScrollableElementEventArgs e)
 		{
-			if (e.ScrollEventType == ScrollableElementEventType.HorizontalUnits)
+			if (e.ScrollEventType == ScrollableElementEventType.Horizontal)
 			{
 				this.ScrollHorizontal(e.Delta);
 			}
