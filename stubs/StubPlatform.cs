@@ -45,6 +45,7 @@ namespace PlatformStub
                 SimpleContextMenu.Close();
                 SimpleInputManager.Current.ReleaseMouseCapture();
                 SimpleInputManager.Current.KeyboardFocusElement = null;
+                SelectionBoxManager.Current.Clear();
                 var mainWindow = new MainSimpleWindow();
                 mainWindow.Title = title;
                 if (Input == null)
