@@ -307,7 +307,8 @@ namespace Tests
         {
             var main = StubPlatform.Start(400, 300, "Timer");
             var timer = new SimpleDispatcherTimer { Interval = TimeSpan.FromMilliseconds(20) };
-            int ticks = 0, start = StubPlatform.Graphics.InvalidateCount;
+            // A render first clears any request left by earlier tests, so only ticks ask for one.
+            int ticks = 0, start = StubPlatform.Invoke(() => { SimpleGraphicsManager.Current.Render(); return StubPlatform.Graphics.InvalidateCount; });
             timer.Tick += (s, e) => { ticks++; main.Invalidate(); };
             var run = StubPlatform.Invoke(() => timer.Start());
             WaitFor(() => ticks >= 3);
