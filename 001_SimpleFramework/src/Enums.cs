@@ -49,13 +49,11 @@ namespace SimpleFramework
     }
 
     /// <summary>
-    /// Direction of a scroll raised by a scrollable element; HorizontalUnits is a horizontal scroll
-    /// given in content units rather than a viewport offset.
+    /// Direction of a scroll raised by a scrollable element.
     /// </summary>
     public enum ScrollableElementEventType
     {
         Vertical,
-        Horizontal,
-        HorizontalUnits
+        Horizontal
     }
 }
