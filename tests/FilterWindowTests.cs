@@ -125,7 +125,7 @@ namespace Tests
         /// </summary>
         private static int Ticks()
         {
-            return StubPlatform.Paint().Split('\n').Count(l => l.StartsWith("Geometry ") && l.EndsWith(" 16x16"));
+            return Painted.Lines("Geometry").Count(l => l.EndsWith(" 16x16"));
         }
 
         private static string[] TableRows()

@@ -38,7 +38,6 @@ namespace Tests
             var main = StubPlatform.Start(width, 200, "Tables");
             return StubPlatform.Invoke(() =>
             {
-                SelectionBoxManager.Current.Clear();
                 var table = new ScrollableTable(source());
                 setup?.Invoke(table);
                 main.AddChild(table);
@@ -46,8 +45,6 @@ namespace Tests
                 return table;
             });
         }
-
-        static string[] Painted(string kind) => StubPlatform.Paint().Split('\n').Where(l => l.StartsWith(kind)).ToArray();
 
         static void Drag(double x0, double y0, double x1, double y1)
         {
@@ -106,7 +103,7 @@ namespace Tests
             Assert.Equal(346, grown.NewWidth);
             Assert.Equal(50 * 18 + 12, grown.NewHeight);
             Assert.Contains("Text 4,40.35 137.5x25.3 \"first line is long enough\nsecond\"", StubPlatform.Paint());
-            var texts = Painted("Text");
+            var texts = Painted.Lines("Text");
             Assert.Contains("Text 250,22.68 93.5x12.65 \"a long text that…\"", texts);
             Assert.Contains("Text 193.25,3.68 5.5x12.65 \"B\"", texts);
             Assert.NotNull(table.Table.Body.GetCachedVisuals(5, 1));
@@ -146,7 +143,7 @@ namespace Tests
             Input.Move(50, 50);
             Input.Wheel(-120);
             Assert.Equal(18, table.Table.Body.ViewportTop);
-            Assert.Contains("Text 4,22.68 22x12.65 \"r1c0\"", Painted("Text"));
+            Assert.Contains("Text 4,22.68 22x12.65 \"r1c0\"", Painted.Lines("Text"));
             Input.Wheel(120);
             Assert.Equal(0, table.Table.Body.ViewportTop);
 
@@ -154,7 +151,7 @@ namespace Tests
             Drag(100, 190, 200, 190);
             Assert.Equal(18, table.Table.Body.ViewportLeft);
             Assert.Equal(18, table.Table.Header.ViewportLeft);
-            Assert.Contains("Text 29.25,3.68 5.5x12.65 \"A\"", Painted("Text"));
+            Assert.Contains("Text 29.25,3.68 5.5x12.65 \"A\"", Painted.Lines("Text"));
         }
 
         [Fact]
@@ -163,11 +160,11 @@ namespace Tests
             int sorted = 0;
             var table = Show(() => Source(3, "A", "B"), t => t.Table.ColumnSorted += (s, e) => sorted++);
             var column = table.Table.ColumnSet.Columns[0];
-            string Top() => Painted("Text").Single(l => l.StartsWith("Text 4,22.68"));
+            string Top() => Painted.Lines("Text").Single(l => l.StartsWith("Text 4,22.68"));
 
             Input.Move(60, 10);
             Assert.Equal(SCursorType.Hand, StubPlatform.Window.CurrentCursor);
-            Assert.Single(Painted("Geometry 104.88,7.68 10x8"));
+            Assert.Single(Painted.Lines("Geometry").Where(l => l.StartsWith("Geometry 104.88,7.68 10x8")));
             Input.Click(60, 10);
             Assert.Equal((1, TableColumn.SortOrder.Ascending), (sorted, column.Sorted));
             Assert.EndsWith("\"r0c0\"", Top());
@@ -180,7 +177,7 @@ namespace Tests
 
             Input.Click(200, 10);
             Assert.Equal(TableColumn.SortOrder.None, column.Sorted);
-            Assert.Single(Painted("Geometry").Where(l => l.EndsWith("10x8")));
+            Assert.Single(Painted.Lines("Geometry").Where(l => l.EndsWith("10x8")));
         }
 
         [Fact]
@@ -194,7 +191,7 @@ namespace Tests
                 return ds;
             });
             Input.Click(150, 10);
-            var texts = Painted("Text");
+            var texts = Painted.Lines("Text");
             Assert.Contains("Text 4,40.68 5.5x12.65 \"a\"", texts);
             Assert.Contains("Text 4,58.68 5.5x12.65 \"b\"", texts);
         }
@@ -212,7 +209,7 @@ namespace Tests
             Drag(131, 50, 111, 50);
             Assert.Equal(new[] { 110.0, 95, 95 }, cols.Select(c => c.Width));
             Assert.Equal(2, resized);
-            Assert.Contains("Line 110.5,0 0x20", Painted("Line"));
+            Assert.Contains("Line 110.5,0 0x20", Painted.Lines("Line"));
 
             table = Show(() => Source(3, "A", "B", "C"), t => t.Table.ResizeColumnsToFillContainer = false);
             Drag(148, 10, 298, 10);
@@ -237,7 +234,7 @@ namespace Tests
         {
             var table = Show(() => Source(30, "A", "B", "C"));
             Input.Click(150, 50);
-            Assert.Contains("RoundedRectangle 100,38 100x18", Painted("Rounded"));
+            Assert.Contains("RoundedRectangle 100,38 100x18", Painted.Lines("RoundedRectangle"));
             Assert.Equal("r1c1", Copy());
 
             Input.Move(150, 56);
@@ -265,9 +262,9 @@ namespace Tests
             Show(() => Source(5, "A", "B", "C"));
             Input.Click(50, 30);
             Input.Click(150, 50);
-            Assert.Empty(Painted("Rounded"));
+            Assert.Empty(Painted.Lines("RoundedRectangle"));
             Input.Click(150, 50);
-            Assert.Contains("RoundedRectangle 100,38 100x18", Painted("Rounded"));
+            Assert.Contains("RoundedRectangle 100,38 100x18", Painted.Lines("RoundedRectangle"));
         }
 
         [Fact]
@@ -290,11 +287,11 @@ namespace Tests
             });
 
             Input.Move(50, 45);
-            Assert.Contains("Rectangle 0,38 300x18", Painted("Rectangle"));
+            Assert.Contains("Rectangle 0,38 300x18", Painted.Lines("Rectangle"));
             Input.Move(50, 25);
             Input.Leave();
             Assert.Equal(new[] { "-1>1", "1>0", "0>-1" }, changes);
-            Assert.DoesNotContain("Rectangle 0,20 300x18", Painted("Rectangle"));
+            Assert.DoesNotContain("Rectangle 0,20 300x18", Painted.Lines("Rectangle"));
 
             Input.Move(250, 29);
             Assert.Equal(SCursorType.Default, StubPlatform.Window.CurrentCursor);
@@ -319,7 +316,7 @@ namespace Tests
             });
             File.Delete(path);
 
-            var texts = Painted("Text");
+            var texts = Painted.Lines("Text");
             Assert.Equal(new[] { "alpha", "beta", "end" }, new[] { "2.68", "20.68", "56.68" }.Select(y => texts.Single(l => l.StartsWith("Text 4," + y + " ")).Split('"')[1]));
             Assert.Contains("Text 4,38.68 324.5x12.65 \"gamma gamma gamma gamma gamma gamma gamma gamma gamma gamma\"", texts);
             Assert.Equal(333, table.Table.ColumnSet.Columns[0].Width);
@@ -354,7 +351,7 @@ namespace Tests
             // The thumb dragged to the end: the range comes from the taller table, 50 * 18 - 180.
             Drag(410, 25, 410, 300);
             Assert.Equal((720.0, 720.0), (a.Table.Body.ViewportTop, b.Table.Body.ViewportTop));
-            var texts = Painted("Text");
+            var texts = Painted.Lines("Text");
             Assert.Contains("Text 204,184.68 27.5x12.65 \"r49c0\"", texts);
             Assert.DoesNotContain(texts, l => l.StartsWith("Text 4,"));
 

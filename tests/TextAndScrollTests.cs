@@ -36,10 +36,8 @@ namespace Tests
             return element;
         }
 
-        private static string[] Lines(string kind) => StubPlatform.Paint().Split('\n').Where(l => l.StartsWith(kind + " ")).ToArray();
-
         // The caret line's left edge: 4 plus 6 per character (Arial 12).
-        private static string Caret() => Lines("Line").Single().Split(' ')[1].Split(',')[0];
+        private static string Caret() => Painted.Lines("Line").Single().Split(' ')[1].Split(',')[0];
 
         private static void WaitFor(Func<bool> condition)
         {
@@ -69,8 +67,8 @@ namespace Tests
             Assert.Equal(new[] { "abcd", "abXcd", "bXcd", "bXc" }, texts);
             Input.Key(SKey.Left, SKey.LeftShift);
             Input.Key(SKey.Left, SKey.LeftShift);
-            Assert.Equal("Rectangle 10,5.1 12x13.8", Lines("Rectangle").Single());
-            Assert.Empty(Lines("Line"));
+            Assert.Equal("Rectangle 10,5.1 12x13.8", Painted.Lines("Rectangle").Single());
+            Assert.Empty(Painted.Lines("Line"));
             Assert.Equal(1, focused);
             Assert.Contains("GlyphRun 4,7.8 18x8.4 \"bXc\"", StubPlatform.Paint());
         }
@@ -83,9 +81,9 @@ namespace Tests
             Place(main, new SimpleCheckBox { HorizontalAlignment = SimpleHorizontalAlignment.Left, VerticalAlignment = SimpleVerticalAlignment.Top }, 0, 40, 100, 20);
             Input.Click(10, 10);
             Input.Key(SKey.A, SKey.LeftCtrl);
-            Assert.Contains("Rectangle 4,5.1 18x13.8", Lines("Rectangle"));
+            Assert.Contains("Rectangle 4,5.1 18x13.8", Painted.Lines("Rectangle"));
             Input.Click(5, 45);
-            Assert.DoesNotContain("Rectangle 4,5.1 18x13.8", Lines("Rectangle"));
+            Assert.DoesNotContain("Rectangle 4,5.1 18x13.8", Painted.Lines("Rectangle"));
         }
 
         [Fact]
@@ -97,12 +95,12 @@ namespace Tests
             Input.Press();
             Assert.Equal("16", Caret());
             Input.Move(40, 10);
-            Assert.Equal("Rectangle 16,5.1 24x13.8", Lines("Rectangle").Single());
+            Assert.Equal("Rectangle 16,5.1 24x13.8", Painted.Lines("Rectangle").Single());
             Input.Move(150, 10);
-            WaitFor(() => Lines("GlyphRun").Single().StartsWith("GlyphRun -84,"));
+            WaitFor(() => Painted.Lines("GlyphRun").Single().StartsWith("GlyphRun -84,"));
             Input.Release();
-            Assert.StartsWith("GlyphRun -84,", Lines("GlyphRun").Single());
-            Assert.Equal("Rectangle -72,5.1 168x13.8", Lines("Rectangle").Single());
+            Assert.StartsWith("GlyphRun -84,", Painted.Lines("GlyphRun").Single());
+            Assert.Equal("Rectangle -72,5.1 168x13.8", Painted.Lines("Rectangle").Single());
         }
 
         [Fact]
@@ -189,7 +187,7 @@ namespace Tests
             Input.Press();
             Input.Move(71, 19);
             Input.Release();
-            Assert.Contains("Rectangle 47,10 84x18", Lines("Rectangle"));
+            Assert.Contains("Rectangle 47,10 84x18", Painted.Lines("Rectangle"));
             Input.Move(190, 19);
             Input.Press();
             Input.Release();
@@ -250,10 +248,10 @@ namespace Tests
             var viewer = Place(main, new SimpleScrollViewer { Child = page }, 0, 0, 200, 100);
             var deltas = new List<string>();
             page.Scroll += (s, e) => deltas.Add(e.ScrollEventType + " " + e.Delta);
-            Assert.Empty(Lines("Rectangle"));
+            Assert.Empty(Painted.Lines("Rectangle"));
             page.Height = 500;
             StubPlatform.Invoke(() => viewer.Refresh());
-            Assert.Equal("Rectangle 182,0 18x100", Lines("Rectangle").First());
+            Assert.Equal("Rectangle 182,0 18x100", Painted.Lines("Rectangle").First());
             Input.Click(191, 95);
             Assert.Equal(10, page.ViewportTop);
             StubPlatform.Invoke(() => viewer.ScrollVertical(1000));
@@ -261,7 +259,7 @@ namespace Tests
             Assert.Equal(new[] { "Vertical -10", "Vertical -390" }, deltas);
             viewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Visible;
             StubPlatform.Invoke(() => { viewer.Refresh(); viewer.ScrollVertical(100); });
-            Assert.Contains("Rectangle 0,82 182x18", Lines("Rectangle"));
+            Assert.Contains("Rectangle 0,82 182x18", Painted.Lines("Rectangle"));
             Assert.Equal(418, page.ViewportTop);
         }
 
@@ -280,9 +278,9 @@ namespace Tests
             }
             tabs.SelectionChanged += (s, e) => changed = ((SimpleTabItem)e.OldItem).Header + ">" + ((SimpleTabItem)e.NewItem).Header;
             Place(main, tabs, 0, 0, 200, 150);
-            Assert.Contains("Text 8,31.68 16.5x12.65 \"Six\"", Lines("Text"));
+            Assert.Contains("Text 8,31.68 16.5x12.65 \"Six\"", Painted.Lines("Text"));
             Input.Move(50, 14);
-            Assert.Equal(2, Lines("Text").Count(l => l.EndsWith("\"Two\"")));
+            Assert.Equal(2, Painted.Lines("Text").Count(l => l.EndsWith("\"Two\"")));
             Input.Press();
             Input.Release();
             Assert.Equal("One>Two", changed);

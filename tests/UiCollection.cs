@@ -1,3 +1,5 @@
+using System.Linq;
+using PlatformStub;
 using Xunit;
 
 namespace Tests
@@ -9,5 +11,19 @@ namespace Tests
     [CollectionDefinition("UI", DisableParallelization = true)]
     public class UiCollection
     {
+    }
+
+    /// <summary>
+    /// Reads the stand-in's painted output.
+    /// </summary>
+    public static class Painted
+    {
+        /// <summary>
+        /// The painted lines of one kind of drawing call, e.g. "Text".
+        /// </summary>
+        public static string[] Lines(string kind)
+        {
+            return StubPlatform.Paint().Split('\n').Where(l => l.StartsWith(kind + " ")).ToArray();
+        }
     }
 }
