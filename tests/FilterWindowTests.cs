@@ -59,12 +59,12 @@ namespace Tests
 
         private ScrollableTable table;
 
-        private void Start()
+        private void Start(params string[] values)
         {
             var main = StubPlatform.Start(400, 500, "Filter");
             table = StubPlatform.Invoke(() =>
             {
-                var t = new ScrollableTable(new FruitSource(new FruitRows("cherry", "apple", "Banana", "date", "banana")));
+                var t = new ScrollableTable(new FruitSource(new FruitRows(values.Length > 0 ? values : new[] { "cherry", "apple", "Banana", "date", "banana" })));
                 main.AddChild(t);
                 StubPlatform.Graphics.SetSize(400, 500);
                 return t;
@@ -186,6 +186,21 @@ namespace Tests
             Assert.Equal(new[] { "(Select All Search Results)", "Add current selection to filter" }, ValueList());
             Click("OK");
             Assert.Equal(new[] { "cherry", "apple", "Banana", "date", "banana" }, TableRows());
+        }
+
+        [Fact]
+        public void FilteringATableScrolledToTheBottomShowsTheRowsLeft()
+        {
+            Start(Enumerable.Repeat("cherry", 10).Concat(Enumerable.Repeat("apple", 30)).ToArray());
+            StubPlatform.Input.Move(50, 100);
+            for (int i = 0; i < 20; i++)
+                StubPlatform.Input.Wheel(-120);
+            Assert.DoesNotContain("cherry", TableRows());
+            Open();
+            Click("(Select All)");
+            Click("cherry");
+            Click("OK");
+            Assert.Equal(Enumerable.Repeat("cherry", 10), TableRows());
         }
     }
 }

@@ -153,6 +153,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ModalWindowKeepsKeyboardFocusWhenTheMainWindowIsResized()
+        {
+            var main = StubPlatform.Start(400, 300, "Modal");
+            var window = StubPlatform.Invoke(() =>
+            {
+                var w = new SimpleWindow(main);
+                w.Show();
+                return w;
+            });
+            StubPlatform.Graphics.SetSize(500, 200);
+            StubPlatform.Input.Key(SKey.Escape);
+            Assert.Equal(WindowResult.Cancel, window.CloseResult);
+        }
+
+        [Fact]
         public void J5_PanelBorderAndGroupBoxPlaceTheirContent()
         {
             var main = StubPlatform.Start(400, 300, "Layout");

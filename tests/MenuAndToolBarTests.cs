@@ -272,5 +272,20 @@ namespace Tests
             Assert.Equal(120, StubPlatform.Window.WindowLeft);
             Assert.Equal(60, StubPlatform.Window.WindowTop);
         }
+
+        [Fact]
+        public void ToolBarClickOnEmptySpaceArmsNoDragForALaterPressOnAButton()
+        {
+            ToolBar();
+            StubPlatform.Window.WindowLeft = 100;
+            StubPlatform.Window.WindowTop = 50;
+            StubPlatform.Input.Click(200, 15);
+            StubPlatform.Input.Move(15, 15);
+            StubPlatform.Input.Press();
+            StubPlatform.Input.Move(30, 30);
+            StubPlatform.Input.Release();
+            Assert.Equal(100, StubPlatform.Window.WindowLeft);
+            Assert.Equal(50, StubPlatform.Window.WindowTop);
+        }
     }
 }

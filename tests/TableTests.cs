@@ -268,6 +268,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ClickOnANonSortableHeaderCellSelectsNothing()
+        {
+            Show(() => Source(5, "A", "B", "C"), t => t.Table.ColumnSet.Columns[0].Sortable = false);
+            Input.Click(25, 10);
+            Assert.Empty(Painted.Lines("RoundedRectangle"));
+            Assert.Null(Copy());
+        }
+
+        [Fact]
         public void RowHighlightFollowsPointerAndLinkTextClickReachesClickable()
         {
             int clicks = 0;

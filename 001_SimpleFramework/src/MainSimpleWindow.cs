@@ -1,4 +1,5 @@
 using SimpleFramework.Controls;
+using SimpleFramework.Input;
 using SimpleFramework.Media;
 using System.Collections.Generic;
 
@@ -55,7 +56,9 @@ namespace SimpleFramework
         {
             WindowSize = newContainerSize;
             // Modal windows are taken out and added again after the other children so they are
-            // drawn and ordered last, on top.
+            // drawn and ordered last, on top. Taking one out clears the focus it held, so the focus
+            // is remembered here and given back once they are added again.
+            SimpleFrameworkElement focused = SimpleInputManager.Current.KeyboardFocusElement;
             foreach (var win in modalWindowsOpen)
             {
                 RemoveChild(win);
@@ -73,6 +76,7 @@ namespace SimpleFramework
                 AddChild(child);
                 child.Redraw(Container.Location, Container.Size);
             }
+            SimpleInputManager.Current.KeyboardFocusElement = focused;
         }
 
         public string Title

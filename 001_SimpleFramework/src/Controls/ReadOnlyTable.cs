@@ -321,8 +321,13 @@ namespace SimpleFramework.Controls {
 			foreach (var col in ColumnSet.Columns)
 				if (col.IsFiltered)
 					filteredColumns.Add(col);
+			// The filter changes the body height before Redraw looks at it, so the change is told
+			// here, before the tiles are rebuilt for the viewport the listeners leave.
+			var prevTableHeight = Body.TableHeight;
 			foreach (var rowSet in tableDataSource.RowSets)
 				(rowSet as FilterableRowSet)?.ApplyFilter(filteredColumns);
+			if (Cmp.NE(prevTableHeight, Body.TableHeight))
+				OnTableBodySizeChanged(new SizeChangedEventArgs { PreviousWidth = Body.TableWidth, NewWidth = Body.TableWidth, PreviousHeight = prevTableHeight, NewHeight = Body.TableHeight });
 			Redraw(true);
 		}
 

@@ -42,6 +42,7 @@ namespace SimpleFramework.Controls
             // by the table.
             Table.Body.MouseWheel += TableBody_MouseWheel;
             Table.ColumnResized += Table_ColumnResized;
+            Table.TableBodySizeChanged += Table_TableBodySizeChanged;
 
             Table.Body.Scroll += Body_Scroll;
             Table.Header.Scroll += Header_Scroll;
@@ -112,6 +113,14 @@ namespace SimpleFramework.Controls
         /// A resized column changes the table width, so the scroll bar ranges must be recomputed.
         /// </summary>
         private void Table_ColumnResized(object sender, ColumnUpdatedEventArgs e)
+        {
+            ScrollViewer.UpdateScrollBars();
+        }
+
+        /// <summary>
+        /// A body that grows or shrinks (after a filter, for example) changes the scroll ranges too.
+        /// </summary>
+        private void Table_TableBodySizeChanged(object sender, SizeChangedEventArgs e)
         {
             ScrollViewer.UpdateScrollBars();
         }

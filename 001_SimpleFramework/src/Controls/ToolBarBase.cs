@@ -140,6 +140,7 @@ namespace SimpleFramework.Controls
 			// A click on an item takes priority, and no drag can start from an item.
 			if ((this.MouseOverItem != null) && this.MouseOverItem.IsEnabled)
 			{
+				this.dragAction = DragAction.None;
 				this.MouseOverItem.OnClick(new SimpleRoutedEventArgs());
 				e.Handled = true;
 				return;

@@ -42,6 +42,9 @@ namespace SimpleFramework.Controls
 
         protected VirtualTableDragAction virtualTableDragAction = VirtualTableDragAction.None;
 
+        // A table body set to NotSelectable (a header, the filter window's list) starts no selection box.
+        bool Selectable => this is not TableBodyBase { SelectionMode: TableSelectionMode.NotSelectable };
+
         bool dragging = false;
         bool dragAutoScrolling = false;
         SPoint lastDragPt;
@@ -505,7 +508,7 @@ namespace SimpleFramework.Controls
                         SPoint mousePosition = e.GetPosition((SimpleFrameworkElement)sender);
                         int r = ConvertYCoordToRowIndex(mousePosition.Y);
                         int c = ConvertXCoordToColumnIndex(mousePosition.X);
-                        if (r >= 0 && r < RowCount && c >= 0 && c < ColumnCount)
+                        if (r >= 0 && r < RowCount && c >= 0 && c < ColumnCount && Selectable)
                         {
                             DrawSelectionBoxOnCell(r, c);
                         }
@@ -591,6 +594,10 @@ namespace SimpleFramework.Controls
                         }
                     }
                 }
+            }
+            if (!Selectable)
+            {
+                virtualTableDragAction = VirtualTableDragAction.None;
             }
         }
 
