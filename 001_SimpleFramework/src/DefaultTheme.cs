@@ -17,9 +17,7 @@ namespace SimpleFramework
         /// </summary>
         public DefaultTheme(bool darkBackground)
         {
-            // DarkBackground stays false even when the dark scheme is built, so it does not report
-            // which branch ran.
-            DarkBackground = false;
+            DarkBackground = darkBackground;
 
             if (darkBackground == false)
             {

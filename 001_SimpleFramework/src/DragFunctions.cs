@@ -99,6 +99,9 @@ public class DragFunctions
     {
         bool isTopEdgeDown = dragEdge == RectEdge.Top || dragEdge == RectEdge.TopLeft || dragEdge == RectEdge.TopRight;
         bool isLeftEdgeDown = dragEdge == RectEdge.Left || dragEdge == RectEdge.TopLeft || dragEdge == RectEdge.BottomLeft;
+        // The sides opposite the dragged edge stay put, also when the drag flips past them.
+        double fixedX = isLeftEdgeDown ? rect.Right : rect.Left;
+        double fixedY = isTopEdgeDown ? rect.Bottom : rect.Top;
         // Points beyond the rectangle decide which side moves, overriding the starting edge;
         // between the sides the starting edge stands.
         if (mousePt.Y < rect.Top)
@@ -119,8 +122,8 @@ public class DragFunctions
             isLeftEdgeDown = false;
         }
 
-        SPoint sPoint = new SPoint(isLeftEdgeDown ? mousePt.X : rect.Left, isTopEdgeDown ? mousePt.Y : rect.Top);
-        SPoint sPoint2 = new SPoint(isLeftEdgeDown ? rect.Right : mousePt.X, isTopEdgeDown ? rect.Bottom : mousePt.Y);
+        SPoint sPoint = new SPoint(isLeftEdgeDown ? mousePt.X : fixedX, isTopEdgeDown ? mousePt.Y : fixedY);
+        SPoint sPoint2 = new SPoint(isLeftEdgeDown ? fixedX : mousePt.X, isTopEdgeDown ? fixedY : mousePt.Y);
         // A pure edge drag keeps the other axis fixed, so the mouse's position along the edge is
         // discarded.
         if (dragEdge == RectEdge.Top || dragEdge == RectEdge.Bottom)

@@ -409,7 +409,7 @@ namespace SimpleFramework
         //ancestor is assumed to be a parent of the callee object
         internal SPoint ConvertPositionRelativeToAncestor(SPoint point, SimpleFrameworkElement ancestor)
         {
-            SimpleFrameworkElement current = this.Parent;
+            SimpleFrameworkElement current = this;
             while (current != null && current != ancestor)
             {
                 point = new SPoint(

@@ -330,7 +330,8 @@ namespace SimpleFramework
             }
 
             // Released on every button-up, whether or not a drag ran, so capture from a resize
-            // press without movement is freed too.
+            // press without movement is freed too, and its drag action cannot start a drag later.
+            dragAction = DragAction.None;
             ReleaseMouseCapture();
         }
 
@@ -413,12 +414,12 @@ namespace SimpleFramework
 
         internal virtual Task<WindowResult> ShowAwaitClose()
         {
-            // Show runs before the completion source is created, so a close during Show or Shown
-            // completes no task; a second call while open replaces the source, leaving the earlier
-            // task unfinished.
+            // The completion source is created before Show, so a close during Show or Shown
+            // completes the task; a second call while open returns the same task.
+            if (windowCloseTaskCompletion == null || windowCloseTaskCompletion.Task.IsCompleted)
+                windowCloseTaskCompletion = new TaskCompletionSource<WindowResult>();
             Show();
 
-            windowCloseTaskCompletion = new TaskCompletionSource<WindowResult>();
             return windowCloseTaskCompletion.Task;
         }
 

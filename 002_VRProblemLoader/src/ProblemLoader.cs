@@ -41,8 +41,9 @@ namespace VRProblemLoader
                 if( fName.EndsWith( ".json", StringComparison.OrdinalIgnoreCase ) )
                 {
                     // Any failure to open or parse the JSON falls back to Problem.Load, so a
-                    // malformed planning file shows up as whatever Problem.Load reports rather
-                    // than as a JSON error.
+                    // malformed file shows up as whatever Problem.Load reports rather than as a
+                    // JSON error. A planning export's own errors are not caught.
+                    bool planning = false;
                     try
                     {
                         using( FileStream stream = File.OpenRead( fileName ) )
@@ -50,12 +51,13 @@ namespace VRProblemLoader
                             JsonNode root = JsonSerializer.Deserialize<JsonNode>( stream );
                             // A top-level "PlanningParameters" property is what marks a planning
                             // export. Its contents are never read; only its presence matters.
-                            if( root["PlanningParameters"] != null )
+                            planning = root["PlanningParameters"] != null;
+                            if( planning )
                                 return LoadSyvilinData( fileName );
                             return Problem.Load( fileName );
                         }
                     }
-                    catch( Exception )
+                    catch( Exception ) when( !planning )
                     {
                         return Problem.Load( fileName );
                     }
@@ -1881,7 +1883,7 @@ namespace VRProblemLoader
             //-----------------------------------------------------------------
             String line;
             int lineNumber = 0;
-            System.IO.StreamReader file = new System.IO.StreamReader( fileName );
+            using System.IO.StreamReader file = new System.IO.StreamReader( fileName );
 
             List<ParsedJobParts> parsedJobs = new List<ParsedJobParts>();
             Int32 numLocations = 0;

@@ -182,6 +182,13 @@ namespace SimpleFramework.Controls
 			};
 			okButton.Click += delegate
 			{
+				// Without a filterable row set there is no value list, so OK only closes the
+				// window.
+				if (filterColumnDataSource == null)
+				{
+					Close(WindowResult.OK);
+					return;
+				}
 				// AllSelected holds only when no search is active and "(Select All)" is ticked; in
 				// that case the filter is removed instead of being stored.
 				if (!filterColumnDataSource.filterRowSet.AllSelected)

@@ -85,11 +85,11 @@ namespace SimpleFramework.Controls
             var removed = Box.RemoveFromParent();
             if (removed)
             {
+                // Raised before Box is cleared, so Removed handlers get the removed box as sender.
+                OnRemoved(EventArgs.Empty);
+
                 Box = null;
                 IsVisible = false;
-
-                // Raised while Box is already null, so Removed handlers get a null sender.
-                OnRemoved(EventArgs.Empty);
             }
         }
 

@@ -184,12 +184,12 @@ namespace SimpleFramework.Controls
         }
 
         /// <summary>
-        /// Any mouse button release raises Click, and it is raised even when the button is
-        /// disabled.
+        /// Any mouse button release raises Click, unless the button is disabled.
         /// </summary>
         protected override void OnMouseUp(object sender, SimpleMouseButtonEventArgs e)
         {
-            OnClick(new SimpleRoutedEventArgs());
+            if (IsEnabled)
+                OnClick(new SimpleRoutedEventArgs());
         }
         protected override void OnKeyUp(object sender, SimpleKeyEventArgs e)
         {
@@ -210,17 +210,16 @@ namespace SimpleFramework.Controls
 
         #region UI
         /// <summary>
-        /// A hidden button keeps its previous drawing, since the clear comes after the visibility
-        /// check.
+        /// A hidden button clears its previous drawing and draws nothing.
         /// </summary>
         protected override void OnDraw(SPoint oldOrigin, SSize oldContainerSize, SPoint newOrigin, SSize newContainerSize)
         {
+            ClearDrawingVisuals();
+
             if (!IsVisible)
             {
                 return;
             }
-
-            ClearDrawingVisuals();
 
             var tileDv = new SDrawingVisualWrapper();
             var dc = tileDv.RenderOpen();

@@ -63,7 +63,7 @@ namespace SimpleFramework.Controls
             DrawingFunctions.DrawRoundedRectangle(drawingContext, null, theme.ThinDarkPen, new SRect(borderOffsetX, borderOffsetY, ActualWidth, ActualHeight), 3, 3);
 
             // Draw header if we have one
-            if (Header != null)
+            if (!string.IsNullOrEmpty(Header))
             {
                 SimpleFormattedText headerText = new SimpleFormattedText(Header, Theme.Current.Culture, Theme.Current.DefaultGlyphTypeface, textHeightOffset);
                 double textWidth = headerText.Width;

@@ -235,9 +235,9 @@ namespace SimpleFramework.Controls
 
 		internal void UpdateThumbPosition()
 		{
-			// Maps Value onto the free track; Value 150 of range 300 with a free length of 126
-			// puts the thumb at 63.
-			double thumbPosition = (Value / (Maximum - Minimum)) * (tracklength - thumblength);
+			// Maps Value's distance from Minimum onto the free track; Value 150 of range 0 to 300
+			// with a free length of 126 puts the thumb at 63.
+			double thumbPosition = ((Value - Minimum) / (Maximum - Minimum)) * (tracklength - thumblength);
 			if (IsHorizontal)
 			{
 				thumbTranslate.X = thumbPosition;
@@ -369,6 +369,9 @@ namespace SimpleFramework.Controls
 		{
 			dispatcherTimer.Stop();
 			ReleaseMouseCapture();
+			// A thumb press that never passed the drag distance is disarmed too, so a later press
+			// elsewhere cannot start a drag from its stale click position.
+			canDrag = false;
 			if (dragging)
 			{
 				EndDrag();

@@ -99,7 +99,7 @@ namespace SimpleFramework.Controls
 
 
             // Determine previous tab and set it to be selected if the removed tab was the selected one
-            int prevIndex = index - 1;   // try to select the tab on the left of the one being removed
+            int prevIndex = Math.Max(index - 1, 0);   // try to select the tab on the left of the one being removed, else the new first tab
 
             if (SelectedItem == item)
             {
@@ -365,9 +365,9 @@ namespace SimpleFramework.Controls
         SimpleTabItem? lastMouseOverTab;
         internal void HighlightTab(SimpleTabItem tab)
         {
-            // The selected tab never gets a hover overlay, and hovering the same tab again does
-            // not rebuild it.
-            if (tab == SelectedItem) { return; }
+            // The selected tab never gets a hover overlay, so moving onto it hides the overlay of
+            // the tab left behind; hovering the same tab again does not rebuild it.
+            if (tab == SelectedItem) { DeHighlightTab(); return; }
 
             if (tab == lastMouseOverTab) { return; }
 

@@ -74,9 +74,9 @@ namespace SimpleFramework.Controls
             // clip to fit container
             if (TrimTextToFitContainer)
             {
-                // The clip starts at the aligned text position but has the full inner size. Right
-                // or bottom alignment can therefore let it reach past the container edge.
-                Clip = new SRect(new SPoint(xPos, yPos),
+                // The clip is the container's inner area, whatever the alignment, so text that
+                // overflows it is cut at the container's edges.
+                Clip = new SRect(new SPoint(Margin.Left, Margin.Top),
                     new SSize(Math.Max(0, Container.Width - Margin.Left - Margin.Right),
                     Math.Max(0, Container.Height - Margin.Top - Margin.Bottom)));
             }

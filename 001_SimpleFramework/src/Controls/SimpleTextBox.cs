@@ -225,12 +225,15 @@ namespace SimpleFramework.Controls
 
 		/// <summary>
 		/// Recomputes the layout rectangle from the margin and alignment, then redraws the border
-		/// and text and re-clamps scrolling. The caret line is rebuilt only when the height
-		/// changed, because its length depends on ActualHeight.
+		/// and text and re-clamps scrolling. The caret line is rebuilt only when the box moved or
+		/// its height changed, because it is drawn at ActualLeft and ActualTop with a length from
+		/// ActualHeight.
 		/// </summary>
 		protected override void OnDraw(SPoint oldOrigin, SSize oldContainerSize, SPoint newOrigin, SSize newContainerSize)
 		{
 			double oldHeight = this.ActualHeight;
+			double oldLeft = this.ActualLeft;
+			double oldTop = this.ActualTop;
 
 			var (offset, size) = LayoutFunctions.CalculateOffsetAndSize(this.Margin, this.HorizontalAlignment, this.Width, this.Container.Width, this.VerticalAlignment, this.Height, this.Container.Height);
 			this.ActualLeft = offset.X;
@@ -250,7 +253,7 @@ namespace SimpleFramework.Controls
 			this.UpdateTextVisual();
 			this.TranslateText(this.CaretPos);
 
-			if (Cmp.NE(oldHeight, this.ActualHeight))
+			if (Cmp.NE(oldHeight, this.ActualHeight) || Cmp.NE(oldLeft, this.ActualLeft) || Cmp.NE(oldTop, this.ActualTop))
 			{
 				this.CreateCaretVisual();
 			}
@@ -1270,8 +1273,9 @@ namespace SimpleFramework.Controls
 				var txtPasteBuffer = new System.IO.StringReader(data);
 
 				// Only the first line of the clipboard text is pasted, since the box holds a
-				// single line. An empty clipboard string makes ReadLine return null.
-				var line = txtPasteBuffer.ReadLine();
+				// single line. An empty clipboard string makes ReadLine return null, which pastes
+				// nothing.
+				var line = txtPasteBuffer.ReadLine() ?? "";
 
 				var selectionBox = this.GetSelectionBox();
 				if (selectionBox != null)

@@ -689,7 +689,10 @@ internal class TableBodyBase : VirtualTable
     {
         double width = 0;
         for (int k = 0; k < colspan; k++)
-            width += table.ColumnSet.Columns[k + startcol].Width;
+        {
+            if (table.ColumnSet.Columns[k + startcol].Visible)
+                width += table.ColumnSet.Columns[k + startcol].Width;
+        }
         return width;
     }
     /// <summary>
@@ -877,8 +880,8 @@ internal class TableBodyBase : VirtualTable
     {
     }
     /// <summary>
-    /// If the row cannot be highlighted, the old overlay stays as it was, but lastMouseOverRow is
-    /// still updated, so the same row will not be tried again.
+    /// If the row cannot be highlighted, the old overlay is hidden, and lastMouseOverRow is still
+    /// updated, so the same row will not be tried again.
     /// </summary>
     internal void HighlightRow(int row)
     {
@@ -889,6 +892,8 @@ internal class TableBodyBase : VirtualTable
             CreateRowHighlightOverlay(row, 0);
             rowHighlightOverlay.Opacity = 1;
         }
+        else
+            DeHighlightRow();
         lastMouseOverRow = row;
     }
     internal void DeHighlightRow()

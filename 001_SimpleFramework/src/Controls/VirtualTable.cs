@@ -1004,7 +1004,7 @@ namespace SimpleFramework.Controls
                         }
                         // Tiles go top to bottom, so once a tile reaches past the cell's bottom no
                         // later tile in this column can hold it.
-                        if (cellBottom >= tileBottom)
+                        if (cellBottom <= tileBottom)
                         {
                             break;
                         }

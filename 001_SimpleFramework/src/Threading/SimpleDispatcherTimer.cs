@@ -12,18 +12,21 @@ namespace SimpleFramework.Threading
     {
         public TimeSpan Interval { get; set; } = new TimeSpan(0, 0, 1);
         bool stopped = true;
+        // Counts the starts, so a loop left waiting by Stop ends even if Start runs again.
+        int runs;
 
         public event EventHandler Tick;
 
         internal async Task Start()
         {
             stopped = false;
+            int run = ++runs;
             do
             {
                 await Task.Delay(Interval);
                 // Checked after the delay so that a Stop during the wait skips the tick for that
                 // interval.
-                if (stopped) break;
+                if (stopped || run != runs) break;
                 Tick?.Invoke(this, EventArgs.Empty);
                 SimpleGraphicsManager.Current.Render();
             }
