@@ -61,10 +61,15 @@ namespace Tests
 
         private void Start(params string[] values)
         {
+            Start(() => new FruitSource(new FruitRows(values.Length > 0 ? values : new[] { "cherry", "apple", "Banana", "date", "banana" })));
+        }
+
+        private void Start(Func<TableDataSource> source)
+        {
             var main = StubPlatform.Start(400, 500, "Filter");
             table = StubPlatform.Invoke(() =>
             {
-                var t = new ScrollableTable(new FruitSource(new FruitRows(values.Length > 0 ? values : new[] { "cherry", "apple", "Banana", "date", "banana" })));
+                var t = new ScrollableTable(source());
                 main.AddChild(t);
                 StubPlatform.Graphics.SetSize(400, 500);
                 return t;
@@ -144,6 +149,20 @@ namespace Tests
             Assert.Equal(2, Ticks());
             Click("OK");
             Assert.Equal(new[] { "cherry", "apple" }, TableRows());
+        }
+
+        [Fact]
+        public void OkOverABodyThatCannotBeFilteredOnlyCloses()
+        {
+            Start(() =>
+            {
+                var ds = new TextTableDataSource(new[] { new TableColumn("Fruit", 100, 0) });
+                ds.bodyRowSet.AddRow(new[] { new ContentAndStyle("apple") });
+                return ds;
+            });
+            Open();
+            Click("OK");
+            Assert.Equal(new[] { "apple" }, TableRows());
         }
 
         [Fact]

@@ -126,6 +126,9 @@ namespace Tests
                 var w = new SimpleWindow(main);
                 w.Shown += (s, e) => events.Add("shown");
                 w.Closed += (s, e) => events.Add("closed " + e.WindowResult);
+                var child = new SimplePanel { Width = 50, Height = 50, HorizontalAlignment = SimpleHorizontalAlignment.Left, VerticalAlignment = SimpleVerticalAlignment.Top };
+                child.MouseDown += (s, e) => e.Handled = true;
+                w.AddChild(child);
                 Assert.True(w.Show());
                 return w;
             });
@@ -143,6 +146,14 @@ namespace Tests
             Assert.Equal(SCursorType.SizeWE, StubPlatform.Window.CurrentCursor);
             StubPlatform.Input.Press();
             StubPlatform.Input.Move(620, 300);
+            StubPlatform.Input.Release();
+            Assert.Contains("RoundedRectangle 270,160 350x300\n", StubPlatform.Paint());
+
+            // A click that moved nothing leaves no move armed for a later press that a child takes.
+            StubPlatform.Input.Click(400, 300);
+            StubPlatform.Input.Move(280, 170);
+            StubPlatform.Input.Press();
+            StubPlatform.Input.Move(290, 170);
             StubPlatform.Input.Release();
             Assert.Contains("RoundedRectangle 270,160 350x300\n", StubPlatform.Paint());
 
@@ -204,6 +215,11 @@ namespace Tests
             string paint = StubPlatform.Paint();
             Assert.Contains("Text 1,1 44x12.65 \"Hello w\u2026\"\n", paint);
             Assert.Contains("Text 0,0 66x13.8 \"First line\u2026\"\n", paint);
+
+            // Text taller than its container is clipped to the container's inner area.
+            var block = Add(main, () => new SimpleTextBlock { Text = "a\nb\nc", MaxLineCount = 3, VerticalAlignment = SimpleVerticalAlignment.Bottom });
+            StubPlatform.Invoke(() => block.Redraw(new SPoint(100, 100), new SSize(50, 20)));
+            Assert.Equal(new SRect(1, 1, 48, 18), ((StubGeometry)block.ContainerVisual.VisualClip).Bounds);
         }
 
         [Fact]
@@ -263,6 +279,12 @@ namespace Tests
             Assert.Equal(1, clicks);
             StubPlatform.Input.Move(100, 100);
             Assert.Same(Theme.Current.ToolbarBackground, Calls(button)[0].Brush);
+
+            StubPlatform.Invoke(() => button.IsEnabled = false);
+            StubPlatform.Input.Click(10, 10);
+            Assert.Equal(1, clicks);
+            StubPlatform.Invoke(() => { button.IsVisible = false; button.Refresh(); });
+            Assert.Empty(Calls(button));
         }
 
         [Fact]

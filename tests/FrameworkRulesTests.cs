@@ -43,6 +43,15 @@ namespace Tests
         }
 
         [Fact]
+        public void DragResizePastTheOppositeEdgeFlipsAroundThatEdge()
+        {
+            var rect = new SRect(10, 10, 20, 20);
+
+            Assert.Equal((new SRect(30, 10, 10, 20), RectEdge.Right), DragFunctions.RectDragResize(new SPoint(40, 15), rect, RectEdge.Left));
+            Assert.Equal((new SRect(10, 0, 15, 10), RectEdge.TopRight), DragFunctions.RectDragResize(new SPoint(25, 0), rect, RectEdge.BottomRight));
+        }
+
+        [Fact]
         public void RoundingSnapsToWholeDevicePixelsAtTheDpiScale()
         {
             // The shared theme reads the DPI once when first built: build it at scale 1 first.

@@ -133,6 +133,20 @@ namespace Tests
         }
 
         [Fact]
+        public void SpannedCellCoversOnlyTheVisibleColumnsItSpans()
+        {
+            Show(() =>
+            {
+                var ds = new TextTableDataSource(new[] { new TableColumn("A", 50, 0), new TableColumn("B", 50, false, ColumnHorizontalAlignment.Center, ColumnHorizontalAlignment.Left, 1), new TableColumn("C", 50, 2) });
+                ds.bodyRowSet.AddRow(new[] { new ContentAndStyle(new CellContent(CellContent.ContentType.Text, "a text too long for two columns", 3, 1, ColumnHorizontalAlignment.Left), null),
+                    new ContentAndStyle(CellContent.LeftSpannedEmpty, null), new ContentAndStyle(CellContent.LeftSpannedEmpty, null) });
+                return ds;
+            }, t => t.Table.ResizeColumnsToFillContainer = false);
+
+            Assert.Contains("Text 4,22.68 88x12.65 \"a text too long\u2026\"", Painted.Lines("Text"));
+        }
+
+        [Fact]
         public void WheelOverBodyAndBarsScrollAndHeaderFollowsHorizontally()
         {
             var table = Show(() => Source(100, "A", "B", "C"));

@@ -19,11 +19,11 @@ namespace Tests
         private static StubInputInterface Input => StubPlatform.Input;
 
         // A 100-wide text box at the top left: its text starts at 4 (margin 1 + padding 3).
-        private static SimpleTextBox Box(MainSimpleWindow main, string text = "")
+        private static SimpleTextBox Box(MainSimpleWindow main, string text = "", SimpleHorizontalAlignment alignment = SimpleHorizontalAlignment.Left)
         {
             return StubPlatform.Invoke(() =>
             {
-                var b = new SimpleTextBox { Width = 100, Text = text, HorizontalAlignment = SimpleHorizontalAlignment.Left, VerticalAlignment = SimpleVerticalAlignment.Top };
+                var b = new SimpleTextBox { Width = 100, Text = text, HorizontalAlignment = alignment, VerticalAlignment = SimpleVerticalAlignment.Top };
                 main.AddChild(b);
                 StubPlatform.Graphics.SetSize(400, 300);
                 return b;
@@ -161,9 +161,23 @@ namespace Tests
             Input.Click(10, 10);
             Console.SetError(errors);
             Input.Key(SKey.V, SKey.LeftCtrl);
+            // An empty clipboard string reads as no line at all.
+            StubPlatform.Window.Clipboard.Text = "";
+            Input.Key(SKey.V, SKey.LeftCtrl);
             StubPlatform.Invoke(() => Console.SetError(console));
             Assert.Equal("keep", box.Text);
             Assert.Equal("", errors.ToString());
+        }
+
+        [Fact]
+        public void TextBoxCaretFollowsTheBoxWhenTheWindowWidens()
+        {
+            var main = StubPlatform.Start(400, 300, "Text");
+            Box(main, "", SimpleHorizontalAlignment.Center);
+            Input.Click(200, 10);
+            Assert.Equal("153", Caret());
+            StubPlatform.Graphics.SetSize(600, 300);
+            Assert.Equal("253", Caret());
         }
 
         [Fact]
@@ -225,6 +239,13 @@ namespace Tests
             Input.Move(390, 19);
             Input.Release();
             Assert.Equal(new[] { "SmallDecrement 0", "ThumbTrack 100" }, events);
+            // A thumb click that never moved leaves no drag armed for a later button press.
+            Input.Click(150, 19);
+            Input.Move(15, 19);
+            Input.Press();
+            Input.Move(20, 19);
+            Input.Release();
+            Assert.DoesNotContain(events.Skip(2), e => e.StartsWith("ThumbTrack"));
         }
 
         private class Page : ScrollableFrameworkElement
@@ -287,7 +308,9 @@ namespace Tests
             Assert.Same(items[1], tabs.SelectedItem);
             StubPlatform.Invoke(() => tabs.RemoveTab(items[1]));
             Assert.Same(items[0], tabs.SelectedItem);
-            Assert.Equal(new[] { "Two", "One" }, selected);
+            StubPlatform.Invoke(() => tabs.RemoveTab(items[0]));
+            Assert.Same(items[2], tabs.SelectedItem);
+            Assert.Equal(new[] { "Two", "One", "Three" }, selected);
         }
 
         [Fact]
@@ -316,6 +339,12 @@ namespace Tests
             Thread.Sleep(60);
             Assert.Equal(stopped, ticks);
             Assert.Equal(ticks, StubPlatform.Graphics.InvalidateCount - start);
+            // Started again at once after a stop, only the new loop keeps running.
+            run = StubPlatform.Invoke(() => timer.Start());
+            var again = StubPlatform.Invoke(() => { timer.Stop(); return timer.Start(); });
+            Assert.True(run.Wait(2000));
+            StubPlatform.Invoke(() => timer.Stop());
+            Assert.True(again.Wait(2000));
         }
 
         public class NoCourier : DispatchProxy
@@ -331,6 +360,7 @@ namespace Tests
             try
             {
                 StubPlatform.Invoke(() => Theme.Current = new DefaultTheme(true));
+                Assert.True(Theme.Current.DarkBackground);
                 var panel = Place(main, new SimplePanel(), 0, 0, 50, 50);
                 var box = Box(main, "dark");
                 var fill = ((StubDrawingVisual)((StubContainerVisual)panel.ContainerVisual).Layers[0][0]).Calls[0].Brush;
