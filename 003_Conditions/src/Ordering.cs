@@ -8,7 +8,7 @@ namespace Conditions
         /// <summary>
         /// True when a is ordered before b.
         /// </summary>
-        internal static bool C(double a, double b)
+        internal static bool IsBefore(double a, double b)
         {
             return a < b;
         }

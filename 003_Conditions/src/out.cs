@@ -1,9 +1,9 @@
 namespace Conditions
 {
 /// <summary>
-/// Ordering.C runs only when previous is true; arguments are swapped.
+/// Ordering.IsBefore runs only when previous is true; arguments are swapped.
 /// </summary>
-internal class ChainedRule:Rule{internal override bool Evaluate(bool previous,double first,double second){return previous&&Ordering.C(second,first);}}
+internal class ChainedRule:Rule{internal override bool Evaluate(bool previous,double first,double second){return previous&&Ordering.IsBefore(second,first);}}
 /// <summary>
 /// Ignores both values.
 /// </summary>
