@@ -23,7 +23,7 @@ public class Cmp
 
     public static bool EQ(double a, double b)
     {
-        return Math.Abs(a - b) < 0.000001;
+        return Math.Abs(a - b) < EPSILON;
     }
 
     public static bool NE(double a, double b)
@@ -36,12 +36,12 @@ public class Cmp
     /// </summary>
     public static bool LT(double a, double b)
     {
-        return a < b - 0.000001;
+        return a < b - EPSILON;
     }
 
     public static bool GT(double a, double b)
     {
-        return a > b + 0.000001;
+        return a > b + EPSILON;
     }
 
     /// <summary>
