@@ -26,15 +26,15 @@ public class DragFunctions
     /// </summary>
     public static RectEdge GetRectangleResizeEdge(SRect rect, SPoint pt)
     {
-        double num = 10.0;
+        double cornerSize = 10.0;
         if (pt.X >= rect.Left - RectMouseoverEdgeTolerance && pt.X <= rect.Left + RectMouseoverEdgeTolerance)
         {
-            if (pt.Y <= rect.Top + num)
+            if (pt.Y <= rect.Top + cornerSize)
             {
                 return RectEdge.TopLeft;
             }
 
-            if (pt.Y >= rect.Bottom - num)
+            if (pt.Y >= rect.Bottom - cornerSize)
             {
                 return RectEdge.BottomLeft;
             }
@@ -44,12 +44,12 @@ public class DragFunctions
 
         if (pt.X >= rect.Right - RectMouseoverEdgeTolerance && pt.X <= rect.Right + RectMouseoverEdgeTolerance)
         {
-            if (pt.Y <= rect.Top + num)
+            if (pt.Y <= rect.Top + cornerSize)
             {
                 return RectEdge.TopRight;
             }
 
-            if (pt.Y >= rect.Bottom - num)
+            if (pt.Y >= rect.Bottom - cornerSize)
             {
                 return RectEdge.BottomRight;
             }
@@ -59,12 +59,12 @@ public class DragFunctions
 
         if (pt.Y >= rect.Top - RectMouseoverEdgeTolerance && pt.Y <= rect.Top + RectMouseoverEdgeTolerance)
         {
-            if (pt.X <= rect.Left + num)
+            if (pt.X <= rect.Left + cornerSize)
             {
                 return RectEdge.TopLeft;
             }
 
-            if (pt.X >= rect.Right - num)
+            if (pt.X >= rect.Right - cornerSize)
             {
                 return RectEdge.TopRight;
             }
@@ -74,12 +74,12 @@ public class DragFunctions
 
         if (pt.Y >= rect.Bottom - RectMouseoverEdgeTolerance && pt.Y <= rect.Bottom + RectMouseoverEdgeTolerance)
         {
-            if (pt.X <= rect.Left + num)
+            if (pt.X <= rect.Left + cornerSize)
             {
                 return RectEdge.BottomLeft;
             }
 
-            if (pt.X >= rect.Right - num)
+            if (pt.X >= rect.Right - cornerSize)
             {
                 return RectEdge.BottomRight;
             }
@@ -122,21 +122,21 @@ public class DragFunctions
             isLeftEdgeDown = false;
         }
 
-        SPoint sPoint = new SPoint(isLeftEdgeDown ? mousePt.X : fixedX, isTopEdgeDown ? mousePt.Y : fixedY);
-        SPoint sPoint2 = new SPoint(isLeftEdgeDown ? fixedX : mousePt.X, isTopEdgeDown ? fixedY : mousePt.Y);
+        SPoint topLeft = new SPoint(isLeftEdgeDown ? mousePt.X : fixedX, isTopEdgeDown ? mousePt.Y : fixedY);
+        SPoint bottomRight = new SPoint(isLeftEdgeDown ? fixedX : mousePt.X, isTopEdgeDown ? fixedY : mousePt.Y);
         // A pure edge drag keeps the other axis fixed, so the mouse's position along the edge is
         // discarded.
         if (dragEdge == RectEdge.Top || dragEdge == RectEdge.Bottom)
         {
             dragEdge = (isTopEdgeDown ? RectEdge.Top : RectEdge.Bottom);
-            sPoint.X = rect.Left;
-            sPoint2.X = rect.Right;
+            topLeft.X = rect.Left;
+            bottomRight.X = rect.Right;
         }
         else if (dragEdge == RectEdge.Left || dragEdge == RectEdge.Right)
         {
             dragEdge = (isLeftEdgeDown ? RectEdge.Left : RectEdge.Right);
-            sPoint.Y = rect.Top;
-            sPoint2.Y = rect.Bottom;
+            topLeft.Y = rect.Top;
+            bottomRight.Y = rect.Bottom;
         }
         else if (isTopEdgeDown)
         {
@@ -147,7 +147,7 @@ public class DragFunctions
             dragEdge = (isLeftEdgeDown ? RectEdge.BottomLeft : RectEdge.BottomRight);
         }
 
-        return (r: new SRect(sPoint, sPoint2), resizeEdge: dragEdge);
+        return (r: new SRect(topLeft, bottomRight), resizeEdge: dragEdge);
     }
 
     /// <summary>
