@@ -95,9 +95,9 @@ internal class DrawingFunctions
         // Guidelines are offset by half the pen thickness so the stroke centre lands on pixel
         // boundaries; without a pen a fixed 1 is used. With thickness 2 and Left 10, the X
         // guideline is 11.
-        double num = ((pen != null) ? (pen.Thickness / 2.0) : 1.0);
-        double[] snappedX = new double[2] { rect.Left + num, rect.Right + num };
-        double[] snappedY = new double[2] { rect.Top + num, rect.Bottom + num };
+        double snappedValue = ((pen != null) ? (pen.Thickness / 2.0) : 1.0);
+        double[] snappedX = new double[2] { rect.Left + snappedValue, rect.Right + snappedValue };
+        double[] snappedY = new double[2] { rect.Top + snappedValue, rect.Bottom + snappedValue };
         drawingContext.DrawGeometry(brush, pen, geometry, snappedX, snappedY);
     }
 
