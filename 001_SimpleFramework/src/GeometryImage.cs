@@ -12,7 +12,7 @@ namespace SimpleFramework
     class GeometryImage : IDynamicTableImage
     {
         internal string altText;
-        List<GeoDrawing> list = new List<GeoDrawing>();
+        List<GeoDrawing> drawings = new List<GeoDrawing>();
         internal SSize Size = new SSize(0d, 0d);
 
         public GeometryImage()
@@ -48,7 +48,7 @@ namespace SimpleFramework
             SSolidColorBrush b = new SSolidColorBrush(SColor.ParseColor(brush));
             SGeometry g = GraphicsInterface.Current.GeometryParse(geometry);
             GeoDrawing gd = new GeoDrawing(b, g);
-            list.Add(gd);
+            drawings.Add(gd);
         }
 
         internal void DrawImage(IDrawingContext dc, SPoint pt, bool isEnabled, double width, double height)
@@ -74,9 +74,9 @@ namespace SimpleFramework
                 tg.AddChild(GraphicsInterface.Current.CreateScaleTransform(scaleX, scaleY));
             tg.AddChild(GraphicsInterface.Current.CreateTranslateTransform(pt.X, pt.Y));
             dc.PushTransform(tg);
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < drawings.Count; i++)
             {
-                GeoDrawing gd = list[i];
+                GeoDrawing gd = drawings[i];
                 SGeometry g = gd.Geometry;
                 SBrush b;
                 // Disabled images keep each layer's colour but lower its alpha, so a new brush is
@@ -131,8 +131,8 @@ namespace SimpleFramework
             if (!measureOnly)
             {
                 // With no cell style the image draws in its normal colours.
-                bool isSelected = cellStyle == null || cellStyle.IsEnabled;
-                DrawImage(drawingContext, pt, isSelected);
+                bool isEnabled = cellStyle == null || cellStyle.IsEnabled;
+                DrawImage(drawingContext, pt, isEnabled);
             }
             return new DrawingResult(true, pt, imageWidth, requiredWidth, imageHeight, requiredHeight);
         }
