@@ -33,7 +33,7 @@ namespace SimpleFramework
             return this;
         }
 
-        internal void AddModalWidow(SimpleWindow window)
+        internal void AddModalWindow(SimpleWindow window)
         {
             modalWindowsOpen.Add(window);
             // The border is added before the window so the window sits above its own border in

@@ -435,7 +435,7 @@ namespace SimpleFramework
 
             isOpen = true;
 
-            mainWindow.AddModalWidow(this);
+            mainWindow.AddModalWindow(this);
 
             SPoint origin = new SPoint(0, 0);
             SSize size = new SSize(WindowSize.Width, WindowSize.Height);
