@@ -40,21 +40,20 @@ namespace SimpleFramework
         {
             //scroll vertically
             double yDelta = 0;
-            double ViewportStartY = ViewportTop;
-            if (pt.Y < ViewportStartY)
+            double currentViewportTop = ViewportTop;
+            if (pt.Y < currentViewportTop)
             {
-                double diff = pt.Y - ViewportStartY;
+                double diff = pt.Y - currentViewportTop;
                 if (makePointVisible) yDelta = diff;
                 else yDelta = -GetScrollDeltaY(Math.Abs(diff));
             }
             else
             {
-                // Despite the name, this is the viewport height; the bottom edge is ViewportTop
-                // plus it.
-                double ViewportBottomY = ViewportHeight;
-                if (pt.Y > ViewportStartY + ViewportBottomY)
+                // The bottom edge is ViewportTop plus the viewport height.
+                double viewportHeight = ViewportHeight;
+                if (pt.Y > currentViewportTop + viewportHeight)
                 {
-                    double diff = (pt.Y) - (ViewportStartY + ViewportBottomY);
+                    double diff = (pt.Y) - (currentViewportTop + viewportHeight);
                     if (makePointVisible) yDelta = diff;
                     else yDelta = GetScrollDeltaY(diff);
                 }
@@ -73,10 +72,10 @@ namespace SimpleFramework
             }
             else
             {
-                double ViewportWidth = this.ViewportWidth;
-                if (pt.X > currentViewportLeft + ViewportWidth)
+                double viewportWidth = this.ViewportWidth;
+                if (pt.X > currentViewportLeft + viewportWidth)
                 {
-                    double diff = pt.X - (currentViewportLeft + ViewportWidth);
+                    double diff = pt.X - (currentViewportLeft + viewportWidth);
                     if (makePointVisible) xDelta = diff;
                     else xDelta = GetScrollDeltaX(diff);
                 }
@@ -86,7 +85,7 @@ namespace SimpleFramework
             double newViewportLeft = ViewportLeft;
             // Returns how far the viewport really moved, measured after the handlers ran; this is
             // the negated change.
-            return new Delta2D(currentViewportLeft - newViewportLeft, ViewportStartY - ViewportTop);
+            return new Delta2D(currentViewportLeft - newViewportLeft, currentViewportTop - ViewportTop);
         }
 
         /// <summary>
