@@ -483,15 +483,15 @@ namespace SimpleFramework
             ClearDrawingVisuals();
 
             // Drawn at index 0 so the frame sits beneath the other visuals.
-            SDrawingVisualWrapper border = new SDrawingVisualWrapper();
-            var bg = border.RenderOpen();
+            SDrawingVisualWrapper frameVisual = new SDrawingVisualWrapper();
+            var bg = frameVisual.RenderOpen();
 
             DrawingFunctions.DrawRoundedRectangle(bg, Background, BorderPen,
                 new SRect(0, 0, WindowSize.Width, WindowSize.Height),
                 4, 4);
 
             bg.Close();
-            AddDrawingVisual(border, 0);
+            AddDrawingVisual(frameVisual, 0);
 
             for (int i = 0; i < children.Count; i++)
             {
