@@ -248,7 +248,7 @@ namespace VRProblemLoader
             Dictionary<String, Location> lookup = new Dictionary<string, Location>();
             CultureInfo customCulture = new System.Globalization.CultureInfo( "en-GB" );
             Problem problem = new Problem() { TotalDistanceWeight = 1, TotalLatenessWeight = 0, TotalWorkTimeWeight = 0, MaxWorkTime = new TimeSpan( -1 ), MaxDrivingTime = new TimeSpan( -1 ), LeaveStartLocationAsLateAsPossible = true };
-            Char[] splitter1 = new Char[] { '|' };
+            Char[] pipeSplitter = new Char[] { '|' };
 
 
             //LOCATIONS
@@ -264,7 +264,7 @@ namespace VRProblemLoader
                     // The first line of locations.txt is a header.
                     if( lcounter == 1 ) continue;
 
-                    String[] split = line.Split( splitter1 );
+                    String[] split = line.Split( pipeSplitter );
                     String Code = split[0];
 
                     Int32 lt = Int32.Parse( split[1] );
@@ -369,7 +369,7 @@ namespace VRProblemLoader
                     lc++;
                     if( lc == 1 ) continue;
 
-                    String[] split = line.Split( splitter1 );
+                    String[] split = line.Split( pipeSplitter );
                     Int32 i = 0;
 
                     String Code = split[i++];
@@ -436,9 +436,9 @@ namespace VRProblemLoader
             try
             {
                 //split
-                string[] difficulty = str.Split( ',' );
-                if( double.TryParse( difficulty[strIndex], out double vd2 ) )
-                    return vd2;
+                string[] fields = str.Split( ',' );
+                if( double.TryParse( fields[strIndex], out double value ) )
+                    return value;
             }
             catch( Exception )
             {
@@ -533,16 +533,16 @@ namespace VRProblemLoader
                     // Columns 2 and 3 are the "lat,lng" keys of the two ends, in the same text
                     // form as the lookup. Column 6 holds the distance and column 7 the duration in
                     // seconds.
-                    String lat = split[2];
-                    String lgng = split[3];
+                    String fromKey = split[2];
+                    String toKey = split[3];
                     String Latt = split[1];
                     String colcode = split[4];
                     String colname = split[5];
                     String colDist = split[6];
                     String colDuration = split[7];
 
-                    Boolean lookup1Found = lookup.TryGetValue( lat, out Location from );
-                    Boolean lookup2Found = lookup.TryGetValue( lgng, out Location to );
+                    Boolean lookup1Found = lookup.TryGetValue( fromKey, out Location from );
+                    Boolean lookup2Found = lookup.TryGetValue( toKey, out Location to );
                     // Rows whose ends are not known locations are skipped without any message.
                     if( !lookup1Found || !lookup2Found )
                         continue;
@@ -872,16 +872,16 @@ namespace VRProblemLoader
                 {
                     String[] split = line.Split( splitter, StringSplitOptions.None );
                     String id = split[0];
-                    String lat = split[2];
-                    String lgng = split[3];
+                    String fromKey = split[2];
+                    String toKey = split[3];
                     String Latt = split[1];
                     String colcode = split[4];
                     String colname = split[5];
                     String colDist = split[6];
                     String colDuration = split[7];
 
-                    Boolean lookup1Found = lookup.TryGetValue( lat, out Location from );
-                    Boolean lookup2Found = lookup.TryGetValue( lgng, out Location to );
+                    Boolean lookup1Found = lookup.TryGetValue( fromKey, out Location from );
+                    Boolean lookup2Found = lookup.TryGetValue( toKey, out Location to );
                     if( !lookup1Found || !lookup2Found )
                         continue;
                     Double d;
@@ -1729,8 +1729,8 @@ namespace VRProblemLoader
                             DateTime pickupEndTimeDT = baseDate.Add( TimeSpan.Parse( pickupEndTime ) );
                             // The return to the pickup site may happen at any time during the base
                             // day.
-                            DateTime cointStartTime = baseDate;
-                            DateTime coinEnd = baseDate.AddHours( 24 );
+                            DateTime returnStart = baseDate;
+                            DateTime returnEnd = baseDate.AddHours( 24 );
                             pickup = new JobPart()
                             {
                                 ID = pickupaddress1.Equals("NULL") ? "NULL-" + lcounter : pickupaddress1,
@@ -1744,8 +1744,8 @@ namespace VRProblemLoader
                             {
                                 ID = pickupCCTC,
                                 Loc = ploc,
-                                WindowOpen = cointStartTime,
-                                WindowClose = coinEnd,
+                                WindowOpen = returnStart,
+                                WindowClose = returnEnd,
                                 JobTime = serviceTime,
                             };
                         }
@@ -1952,7 +1952,7 @@ namespace VRProblemLoader
                     Int32 ys = Int32.Parse( split1[2], CultureInfo.InvariantCulture );
                     Int32 xe = Int32.Parse( split1[3], CultureInfo.InvariantCulture );
                     Int32 ye = Int32.Parse( split1[4], CultureInfo.InvariantCulture );
-                    Double count = Double.Parse( split1[5], CultureInfo.InvariantCulture );
+                    Double capacity = Double.Parse( split1[5], CultureInfo.InvariantCulture );
                     Int32 t1 = Int32.Parse( split1[6], CultureInfo.InvariantCulture );
                     Int32 t2 = Int32.Parse( split1[7], CultureInfo.InvariantCulture );
 
@@ -1970,7 +1970,7 @@ namespace VRProblemLoader
                         UseCost = 0.0,
                         MaxLoad = new Dictionary<String, double>
                         {
-                            ["Capacity"] = count,
+                            ["Capacity"] = capacity,
                         },
                         TimeMatrixIndex = 0,
                         StartLocation = loc,
@@ -2042,11 +2042,11 @@ namespace VRProblemLoader
             // untouched.
             foreach( KeyValuePair<int, HashSet<int>> choice in validVehs )
             {
-                string vehId = choice.Key.ToString();
+                string jobId = choice.Key.ToString();
                 foreach( Int32 vehicleId in resourceIDs )
                 {
                     if( !choice.Value.Contains( vehicleId ) )
-                        problem.SetNotAssign( vehId, vehicleId.ToString() );
+                        problem.SetNotAssign( jobId, vehicleId.ToString() );
                 }
             }
             foreach( String[] forced in forcedAssignment )
