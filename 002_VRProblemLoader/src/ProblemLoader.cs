@@ -652,9 +652,9 @@ namespace VRProblemLoader
 
                     jobPart.LoadChange = new Dictionary<String, double>
                     {
-                        ["LD1"] = (double)rand.Next( 0, 2 ),
-                        ["LD2"] = (double)rand.Next( 0, 2 ),
-                        ["LD3"] = (double)rand.Next( 0, 2 ),
+                        ["LD1"] = rand.Next( 0, 2 ),
+                        ["LD2"] = rand.Next( 0, 2 ),
+                        ["LD3"] = rand.Next( 0, 2 ),
                     };
 
 
@@ -728,9 +728,9 @@ namespace VRProblemLoader
 
                         resource.MaxLoad = new Dictionary<String, double>
                         {
-                            ["LD1"] = (double)rand.Next(0, 5),
-                            ["LD2"] = (double)rand.Next(0, 5),
-                            ["LD3"] = (double)rand.Next(0, 5),
+                            ["LD1"] = rand.Next(0, 5),
+                            ["LD2"] = rand.Next(0, 5),
+                            ["LD3"] = rand.Next(0, 5),
                         };
 
                         problem.AddResource( resource );
@@ -979,7 +979,7 @@ namespace VRProblemLoader
                     if( split.Length > 7 )
                     {
                         int loadChange = int.Parse(split[7]);
-                        jobPart.LoadChange.Add( "Load", (double) loadChange);
+                        jobPart.LoadChange.Add( "Load", loadChange);
                     }
 
                     //Add the now part to the jobs parts
@@ -1036,7 +1036,7 @@ namespace VRProblemLoader
                         if( split.Length > 5 )
                         {
                             int load = int.Parse(split[5]);
-                            resource.MaxLoad.Add( "Load", (double)load);
+                            resource.MaxLoad.Add( "Load", load);
                         }
 
                         problem.AddResource( resource );
@@ -1975,9 +1975,9 @@ namespace VRProblemLoader
                         TimeMatrixIndex = 0,
                         StartLocation = loc,
                         EndLocation = loc2,
-                        EarliestStart = workingdayend.AddSeconds( (double)t1 ),
-                        LatestStart = workingdayend.AddSeconds( (double)t2 ),
-                        LatestReturn = workingdayend.AddSeconds( (double)t2 )
+                        EarliestStart = workingdayend.AddSeconds( t1 ),
+                        LatestStart = workingdayend.AddSeconds( t2 ),
+                        LatestReturn = workingdayend.AddSeconds( t2 )
                     } );
                     resourceIDs.Add( id );
                 }
@@ -2009,8 +2009,8 @@ namespace VRProblemLoader
                         {
                             ID = pickup.ID,
                             Loc = pickup.Loc,
-                            WindowOpen = workingdayend.AddSeconds((double) pickup.windowStart),
-                            WindowClose = workingdayend.AddSeconds((double) pickup.windowEnd),
+                            WindowOpen = workingdayend.AddSeconds(pickup.windowStart),
+                            WindowClose = workingdayend.AddSeconds(pickup.windowEnd),
                             JobTime = new TimeSpan(0,0,pickup.serviceTime),
                             SoftWindowIsUsed = false,
                             SoftWindowClose = new DateTime(0),
@@ -2023,8 +2023,8 @@ namespace VRProblemLoader
                         {
                             ID = delivery.ID,
                             Loc = delivery.Loc,
-                            WindowOpen = workingdayend.AddSeconds((double) delivery.windowStart),
-                            WindowClose = workingdayend.AddSeconds((double) delivery.windowEnd),
+                            WindowOpen = workingdayend.AddSeconds(delivery.windowStart),
+                            WindowClose = workingdayend.AddSeconds(delivery.windowEnd),
                             JobTime = new TimeSpan(0,0,delivery.serviceTime),
                             SoftWindowIsUsed = false,
                             SoftWindowClose = new DateTime(0),
@@ -2150,9 +2150,9 @@ namespace VRProblemLoader
                     TimeMatrixIndex = 0,
                     StartLocation = depot.part.Loc,
                     EndLocation = depot.part.Loc,
-                    EarliestStart = dt.AddMinutes( (double)depot.part.windowStart ),
-                    LatestStart = dt.AddMinutes( (double)depot.part.windowEnd ),
-                    LatestReturn = dt.AddMinutes( (double)depot.part.windowEnd ),
+                    EarliestStart = dt.AddMinutes( depot.part.windowStart ),
+                    LatestStart = dt.AddMinutes( depot.part.windowEnd ),
+                    LatestReturn = dt.AddMinutes( depot.part.windowEnd ),
                 } );
             }
             for( Int32 i = 1; i < parsedJobs.Count; i++ )
@@ -2174,8 +2174,8 @@ namespace VRProblemLoader
                         {
                             ID = pickup.ID,
                             Loc = pickup.Loc,
-                            WindowOpen = dt.AddMinutes((double) pickup.windowStart),
-                            WindowClose = dt.AddMinutes((double) pickup.windowEnd),
+                            WindowOpen = dt.AddMinutes(pickup.windowStart),
+                            WindowClose = dt.AddMinutes(pickup.windowEnd),
                             JobTime = new TimeSpan(0,pickup.serviceTime,0),
                             SoftWindowIsUsed = false,
                             SoftWindowClose = new DateTime(0),
@@ -2188,8 +2188,8 @@ namespace VRProblemLoader
                         {
                             ID = delivery.ID,
                             Loc = delivery.Loc,
-                            WindowOpen = dt.AddMinutes((double) delivery.windowStart),
-                            WindowClose = dt.AddMinutes((double) delivery.windowEnd),
+                            WindowOpen = dt.AddMinutes(delivery.windowStart),
+                            WindowClose = dt.AddMinutes(delivery.windowEnd),
                             JobTime = new TimeSpan(0,delivery.serviceTime,0),
                             SoftWindowIsUsed = false,
                             SoftWindowClose = new DateTime(0),
