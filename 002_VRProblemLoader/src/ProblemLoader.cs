@@ -333,7 +333,7 @@ namespace VRProblemLoader
                     }
                     // Seconds become ticks at 1e7 per second, and the distance is divided by 1000.
                     // Example: t = 90 and d = 2500 give 1.5 minutes and 2.5.
-                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d / 1000.0 );
+                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d / 1000.0 );
                 }
                 file.Close();
             }
@@ -559,7 +559,7 @@ namespace VRProblemLoader
                         t = Double.Parse( colDuration, CultureInfo.InvariantCulture );
                     }
                     // Here the distance is stored as read, with no division by 1000.
-                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d );
+                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d );
                 }
                 file.Close();
             }
@@ -575,10 +575,10 @@ namespace VRProblemLoader
                         continue;
                     if( matrix[0, i, j] == null ) //we are missing rows.
                     {
-                        // A missing pair is filled with 864000000000 ticks, which is 24 hours, and
+                        // A missing pair is filled with TimeSpan.TicksPerDay ticks (24 hours) and
                         // distance 1000. This makes the matrix complete, unlike the other
                         // tab-separated loaders.
-                        matrix[0, i, j] = new TravelTime( new TimeSpan( 864000000000 ), 1000 );
+                        matrix[0, i, j] = new TravelTime( new TimeSpan( TimeSpan.TicksPerDay ), 1000 );
                         ++missed;
                     }
                 }
@@ -896,7 +896,7 @@ namespace VRProblemLoader
                         d = Double.Parse( colDist, CultureInfo.InvariantCulture );
                         t = Double.Parse( colDuration, CultureInfo.InvariantCulture );
                     }
-                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d );
+                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d );
                 }
                 file.Close();
             }
@@ -914,7 +914,7 @@ namespace VRProblemLoader
                     {
                         // Unlike LoadDemo, this loader fills missing pairs with the same 24-hour,
                         // distance-1000 entry.
-                        matrix[0, i, j] = new TravelTime( new TimeSpan( 864000000000 ), 1000 );
+                        matrix[0, i, j] = new TravelTime( new TimeSpan( TimeSpan.TicksPerDay ), 1000 );
                         ++missed;
                     }
                 }
@@ -1231,7 +1231,7 @@ namespace VRProblemLoader
                         t = Double.Parse( lng, CultureInfo.InvariantCulture );
                     }
                     // Example: a distance of 1500 with time 120 gives 1.5 and 2 minutes.
-                    matrix[0, fromL.Index, toL.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d / 1000.0 );
+                    matrix[0, fromL.Index, toL.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d / 1000.0 );
                 }
                 file.Close();
             }
@@ -1619,7 +1619,7 @@ namespace VRProblemLoader
                         d = Double.Parse( distance, CultureInfo.InvariantCulture );
                         t = Double.Parse( lng, CultureInfo.InvariantCulture );
                     }
-                    matrix[0, fromL.Index, toL.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d / 1000.0 );
+                    matrix[0, fromL.Index, toL.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d / 1000.0 );
                 }
                 file.Close();
             }
@@ -2245,9 +2245,9 @@ namespace VRProblemLoader
             timeOrDist = Math.Sqrt( ( l1.Lat - l2.Lat ) * ( l1.Lat - l2.Lat ) + ( l1.Long - l2.Long ) * ( l1.Long - l2.Long ) );
             long timeTicks;
             if( units == Units.Mins )
-                timeTicks = (long)Math.Ceiling( 600000000.0 * timeOrDist );
+                timeTicks = (long)Math.Ceiling( TimeSpan.TicksPerMinute * timeOrDist );
             else
-                timeTicks = (long)Math.Ceiling( 10000000.0 * timeOrDist );
+                timeTicks = (long)Math.Ceiling( TimeSpan.TicksPerSecond * timeOrDist );
             return new TravelTime( new TimeSpan( timeTicks ), timeOrDist );
         }
 
