@@ -272,12 +272,9 @@ namespace VRProblemLoader
                     // hold in the job pass below, or job codes would miss the lookup.
                     if( lt != 1 ) continue; //SERVICE type
 
-                    String str1 = split[3];
-                    String str2 = split[4];
-
                    
-                    Double val1 = Double.Parse( str1, CultureInfo.InvariantCulture );
-                    Double val2 = Double.Parse( str2, CultureInfo.InvariantCulture );
+                    Double val1 = Double.Parse( split[3], CultureInfo.InvariantCulture );
+                    Double val2 = Double.Parse( split[4], CultureInfo.InvariantCulture );
                     // Field 3 is stored as Lat and field 4 as Long. Indexes follow the order of
                     // the kept rows.
                     Location ll = new Location( Code, index++, val1, val2 );
@@ -376,14 +373,11 @@ namespace VRProblemLoader
                     Int32 lt = Int32.Parse( split[i++] );//SERVICE TYPE
                     if( lt != 1 ) continue; //SERVICE type
 
-                    String DepotCode = depot.ID;
                     // The depot is compared without regard to case, so it never becomes a job.
-                    if( Code.Equals( DepotCode, StringComparison.OrdinalIgnoreCase ) ) continue;
+                    if( Code.Equals( depot.ID, StringComparison.OrdinalIgnoreCase ) ) continue;
 
-                    String str1 = split[3];
-                    String str2 = split[4];
-                    Double val1 = Double.Parse( str1, CultureInfo.InvariantCulture );
-                    Double val2 = Double.Parse( str2, CultureInfo.InvariantCulture );
+                    Double val1 = Double.Parse( split[3], CultureInfo.InvariantCulture );
+                    Double val2 = Double.Parse( split[4], CultureInfo.InvariantCulture );
                     JobPart part1 = new JobPart()
                     {
                         ID = Code,
