@@ -248,7 +248,7 @@ namespace VRProblemLoader
             Dictionary<String, Location> lookup = new Dictionary<string, Location>();
             CultureInfo customCulture = new System.Globalization.CultureInfo( "en-GB" );
             Problem problem = new Problem() { TotalDistanceWeight = 1, TotalLatenessWeight = 0, TotalWorkTimeWeight = 0, MaxWorkTime = new TimeSpan( -1 ), MaxDrivingTime = new TimeSpan( -1 ), LeaveStartLocationAsLateAsPossible = true };
-            Char[] splitter1 = new Char[] { '|' };
+            Char[] pipeSplitter = new Char[] { '|' };
 
 
             //LOCATIONS
@@ -264,7 +264,7 @@ namespace VRProblemLoader
                     // The first line of locations.txt is a header.
                     if( lcounter == 1 ) continue;
 
-                    String[] split = line.Split( splitter1 );
+                    String[] split = line.Split( pipeSplitter );
                     String Code = split[0];
 
                     Int32 lt = Int32.Parse( split[1] );
@@ -272,12 +272,9 @@ namespace VRProblemLoader
                     // hold in the job pass below, or job codes would miss the lookup.
                     if( lt != 1 ) continue; //SERVICE type
 
-                    String str1 = split[3];
-                    String str2 = split[4];
-
                    
-                    Double val1 = Double.Parse( str1, CultureInfo.InvariantCulture );
-                    Double val2 = Double.Parse( str2, CultureInfo.InvariantCulture );
+                    Double val1 = Double.Parse( split[3], CultureInfo.InvariantCulture );
+                    Double val2 = Double.Parse( split[4], CultureInfo.InvariantCulture );
                     // Field 3 is stored as Lat and field 4 as Long. Indexes follow the order of
                     // the kept rows.
                     Location ll = new Location( Code, index++, val1, val2 );
@@ -333,7 +330,7 @@ namespace VRProblemLoader
                     }
                     // Seconds become ticks at 1e7 per second, and the distance is divided by 1000.
                     // Example: t = 90 and d = 2500 give 1.5 minutes and 2.5.
-                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d / 1000.0 );
+                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d / 1000.0 );
                 }
                 file.Close();
             }
@@ -369,21 +366,18 @@ namespace VRProblemLoader
                     lc++;
                     if( lc == 1 ) continue;
 
-                    String[] split = line.Split( splitter1 );
+                    String[] split = line.Split( pipeSplitter );
                     Int32 i = 0;
 
                     String Code = split[i++];
                     Int32 lt = Int32.Parse( split[i++] );//SERVICE TYPE
                     if( lt != 1 ) continue; //SERVICE type
 
-                    String DepotCode = depot.ID;
                     // The depot is compared without regard to case, so it never becomes a job.
-                    if( Code.Equals( DepotCode, StringComparison.OrdinalIgnoreCase ) ) continue;
+                    if( Code.Equals( depot.ID, StringComparison.OrdinalIgnoreCase ) ) continue;
 
-                    String str1 = split[3];
-                    String str2 = split[4];
-                    Double val1 = Double.Parse( str1, CultureInfo.InvariantCulture );
-                    Double val2 = Double.Parse( str2, CultureInfo.InvariantCulture );
+                    Double val1 = Double.Parse( split[3], CultureInfo.InvariantCulture );
+                    Double val2 = Double.Parse( split[4], CultureInfo.InvariantCulture );
                     JobPart part1 = new JobPart()
                     {
                         ID = Code,
@@ -436,9 +430,9 @@ namespace VRProblemLoader
             try
             {
                 //split
-                string[] difficulty = str.Split( ',' );
-                if( double.TryParse( difficulty[strIndex], out double vd2 ) )
-                    return vd2;
+                string[] fields = str.Split( ',' );
+                if( double.TryParse( fields[strIndex], out double value ) )
+                    return value;
             }
             catch( Exception )
             {
@@ -533,16 +527,16 @@ namespace VRProblemLoader
                     // Columns 2 and 3 are the "lat,lng" keys of the two ends, in the same text
                     // form as the lookup. Column 6 holds the distance and column 7 the duration in
                     // seconds.
-                    String lat = split[2];
-                    String lgng = split[3];
+                    String fromKey = split[2];
+                    String toKey = split[3];
                     String Latt = split[1];
                     String colcode = split[4];
                     String colname = split[5];
                     String colDist = split[6];
                     String colDuration = split[7];
 
-                    Boolean lookup1Found = lookup.TryGetValue( lat, out Location from );
-                    Boolean lookup2Found = lookup.TryGetValue( lgng, out Location to );
+                    Boolean lookup1Found = lookup.TryGetValue( fromKey, out Location from );
+                    Boolean lookup2Found = lookup.TryGetValue( toKey, out Location to );
                     // Rows whose ends are not known locations are skipped without any message.
                     if( !lookup1Found || !lookup2Found )
                         continue;
@@ -559,7 +553,7 @@ namespace VRProblemLoader
                         t = Double.Parse( colDuration, CultureInfo.InvariantCulture );
                     }
                     // Here the distance is stored as read, with no division by 1000.
-                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d );
+                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d );
                 }
                 file.Close();
             }
@@ -575,10 +569,10 @@ namespace VRProblemLoader
                         continue;
                     if( matrix[0, i, j] == null ) //we are missing rows.
                     {
-                        // A missing pair is filled with 864000000000 ticks, which is 24 hours, and
+                        // A missing pair is filled with TimeSpan.TicksPerDay ticks (24 hours) and
                         // distance 1000. This makes the matrix complete, unlike the other
                         // tab-separated loaders.
-                        matrix[0, i, j] = new TravelTime( new TimeSpan( 864000000000 ), 1000 );
+                        matrix[0, i, j] = new TravelTime( new TimeSpan( TimeSpan.TicksPerDay ), 1000 );
                         ++missed;
                     }
                 }
@@ -652,9 +646,9 @@ namespace VRProblemLoader
 
                     jobPart.LoadChange = new Dictionary<String, double>
                     {
-                        ["LD1"] = (double)rand.Next( 0, 2 ),
-                        ["LD2"] = (double)rand.Next( 0, 2 ),
-                        ["LD3"] = (double)rand.Next( 0, 2 ),
+                        ["LD1"] = rand.Next( 0, 2 ),
+                        ["LD2"] = rand.Next( 0, 2 ),
+                        ["LD3"] = rand.Next( 0, 2 ),
                     };
 
 
@@ -728,9 +722,9 @@ namespace VRProblemLoader
 
                         resource.MaxLoad = new Dictionary<String, double>
                         {
-                            ["LD1"] = (double)rand.Next(0, 5),
-                            ["LD2"] = (double)rand.Next(0, 5),
-                            ["LD3"] = (double)rand.Next(0, 5),
+                            ["LD1"] = rand.Next(0, 5),
+                            ["LD2"] = rand.Next(0, 5),
+                            ["LD3"] = rand.Next(0, 5),
                         };
 
                         problem.AddResource( resource );
@@ -872,16 +866,16 @@ namespace VRProblemLoader
                 {
                     String[] split = line.Split( splitter, StringSplitOptions.None );
                     String id = split[0];
-                    String lat = split[2];
-                    String lgng = split[3];
+                    String fromKey = split[2];
+                    String toKey = split[3];
                     String Latt = split[1];
                     String colcode = split[4];
                     String colname = split[5];
                     String colDist = split[6];
                     String colDuration = split[7];
 
-                    Boolean lookup1Found = lookup.TryGetValue( lat, out Location from );
-                    Boolean lookup2Found = lookup.TryGetValue( lgng, out Location to );
+                    Boolean lookup1Found = lookup.TryGetValue( fromKey, out Location from );
+                    Boolean lookup2Found = lookup.TryGetValue( toKey, out Location to );
                     if( !lookup1Found || !lookup2Found )
                         continue;
                     Double d;
@@ -896,7 +890,7 @@ namespace VRProblemLoader
                         d = Double.Parse( colDist, CultureInfo.InvariantCulture );
                         t = Double.Parse( colDuration, CultureInfo.InvariantCulture );
                     }
-                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d );
+                    matrix[0, from.Index, to.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d );
                 }
                 file.Close();
             }
@@ -914,7 +908,7 @@ namespace VRProblemLoader
                     {
                         // Unlike LoadDemo, this loader fills missing pairs with the same 24-hour,
                         // distance-1000 entry.
-                        matrix[0, i, j] = new TravelTime( new TimeSpan( 864000000000 ), 1000 );
+                        matrix[0, i, j] = new TravelTime( new TimeSpan( TimeSpan.TicksPerDay ), 1000 );
                         ++missed;
                     }
                 }
@@ -979,7 +973,7 @@ namespace VRProblemLoader
                     if( split.Length > 7 )
                     {
                         int loadChange = int.Parse(split[7]);
-                        jobPart.LoadChange.Add( "Load", (double) loadChange);
+                        jobPart.LoadChange.Add( "Load", loadChange);
                     }
 
                     //Add the now part to the jobs parts
@@ -1036,7 +1030,7 @@ namespace VRProblemLoader
                         if( split.Length > 5 )
                         {
                             int load = int.Parse(split[5]);
-                            resource.MaxLoad.Add( "Load", (double)load);
+                            resource.MaxLoad.Add( "Load", load);
                         }
 
                         problem.AddResource( resource );
@@ -1231,7 +1225,7 @@ namespace VRProblemLoader
                         t = Double.Parse( lng, CultureInfo.InvariantCulture );
                     }
                     // Example: a distance of 1500 with time 120 gives 1.5 and 2 minutes.
-                    matrix[0, fromL.Index, toL.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d / 1000.0 );
+                    matrix[0, fromL.Index, toL.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d / 1000.0 );
                 }
                 file.Close();
             }
@@ -1619,7 +1613,7 @@ namespace VRProblemLoader
                         d = Double.Parse( distance, CultureInfo.InvariantCulture );
                         t = Double.Parse( lng, CultureInfo.InvariantCulture );
                     }
-                    matrix[0, fromL.Index, toL.Index] = new TravelTime( new TimeSpan( (long)( 10000000 * t ) ), d / 1000.0 );
+                    matrix[0, fromL.Index, toL.Index] = new TravelTime( new TimeSpan( (long)( TimeSpan.TicksPerSecond * t ) ), d / 1000.0 );
                 }
                 file.Close();
             }
@@ -1729,8 +1723,8 @@ namespace VRProblemLoader
                             DateTime pickupEndTimeDT = baseDate.Add( TimeSpan.Parse( pickupEndTime ) );
                             // The return to the pickup site may happen at any time during the base
                             // day.
-                            DateTime cointStartTime = baseDate;
-                            DateTime coinEnd = baseDate.AddHours( 24 );
+                            DateTime returnStart = baseDate;
+                            DateTime returnEnd = baseDate.AddHours( 24 );
                             pickup = new JobPart()
                             {
                                 ID = pickupaddress1.Equals("NULL") ? "NULL-" + lcounter : pickupaddress1,
@@ -1744,8 +1738,8 @@ namespace VRProblemLoader
                             {
                                 ID = pickupCCTC,
                                 Loc = ploc,
-                                WindowOpen = cointStartTime,
-                                WindowClose = coinEnd,
+                                WindowOpen = returnStart,
+                                WindowClose = returnEnd,
                                 JobTime = serviceTime,
                             };
                         }
@@ -1952,7 +1946,7 @@ namespace VRProblemLoader
                     Int32 ys = Int32.Parse( split1[2], CultureInfo.InvariantCulture );
                     Int32 xe = Int32.Parse( split1[3], CultureInfo.InvariantCulture );
                     Int32 ye = Int32.Parse( split1[4], CultureInfo.InvariantCulture );
-                    Double count = Double.Parse( split1[5], CultureInfo.InvariantCulture );
+                    Double capacity = Double.Parse( split1[5], CultureInfo.InvariantCulture );
                     Int32 t1 = Int32.Parse( split1[6], CultureInfo.InvariantCulture );
                     Int32 t2 = Int32.Parse( split1[7], CultureInfo.InvariantCulture );
 
@@ -1970,14 +1964,14 @@ namespace VRProblemLoader
                         UseCost = 0.0,
                         MaxLoad = new Dictionary<String, double>
                         {
-                            ["Capacity"] = count,
+                            ["Capacity"] = capacity,
                         },
                         TimeMatrixIndex = 0,
                         StartLocation = loc,
                         EndLocation = loc2,
-                        EarliestStart = workingdayend.AddSeconds( (double)t1 ),
-                        LatestStart = workingdayend.AddSeconds( (double)t2 ),
-                        LatestReturn = workingdayend.AddSeconds( (double)t2 )
+                        EarliestStart = workingdayend.AddSeconds( t1 ),
+                        LatestStart = workingdayend.AddSeconds( t2 ),
+                        LatestReturn = workingdayend.AddSeconds( t2 )
                     } );
                     resourceIDs.Add( id );
                 }
@@ -2009,8 +2003,8 @@ namespace VRProblemLoader
                         {
                             ID = pickup.ID,
                             Loc = pickup.Loc,
-                            WindowOpen = workingdayend.AddSeconds((double) pickup.windowStart),
-                            WindowClose = workingdayend.AddSeconds((double) pickup.windowEnd),
+                            WindowOpen = workingdayend.AddSeconds(pickup.windowStart),
+                            WindowClose = workingdayend.AddSeconds(pickup.windowEnd),
                             JobTime = new TimeSpan(0,0,pickup.serviceTime),
                             SoftWindowIsUsed = false,
                             SoftWindowClose = new DateTime(0),
@@ -2023,8 +2017,8 @@ namespace VRProblemLoader
                         {
                             ID = delivery.ID,
                             Loc = delivery.Loc,
-                            WindowOpen = workingdayend.AddSeconds((double) delivery.windowStart),
-                            WindowClose = workingdayend.AddSeconds((double) delivery.windowEnd),
+                            WindowOpen = workingdayend.AddSeconds(delivery.windowStart),
+                            WindowClose = workingdayend.AddSeconds(delivery.windowEnd),
                             JobTime = new TimeSpan(0,0,delivery.serviceTime),
                             SoftWindowIsUsed = false,
                             SoftWindowClose = new DateTime(0),
@@ -2042,11 +2036,11 @@ namespace VRProblemLoader
             // untouched.
             foreach( KeyValuePair<int, HashSet<int>> choice in validVehs )
             {
-                string vehId = choice.Key.ToString();
+                string jobId = choice.Key.ToString();
                 foreach( Int32 vehicleId in resourceIDs )
                 {
                     if( !choice.Value.Contains( vehicleId ) )
-                        problem.SetNotAssign( vehId, vehicleId.ToString() );
+                        problem.SetNotAssign( jobId, vehicleId.ToString() );
                 }
             }
             foreach( String[] forced in forcedAssignment )
@@ -2150,9 +2144,9 @@ namespace VRProblemLoader
                     TimeMatrixIndex = 0,
                     StartLocation = depot.part.Loc,
                     EndLocation = depot.part.Loc,
-                    EarliestStart = dt.AddMinutes( (double)depot.part.windowStart ),
-                    LatestStart = dt.AddMinutes( (double)depot.part.windowEnd ),
-                    LatestReturn = dt.AddMinutes( (double)depot.part.windowEnd ),
+                    EarliestStart = dt.AddMinutes( depot.part.windowStart ),
+                    LatestStart = dt.AddMinutes( depot.part.windowEnd ),
+                    LatestReturn = dt.AddMinutes( depot.part.windowEnd ),
                 } );
             }
             for( Int32 i = 1; i < parsedJobs.Count; i++ )
@@ -2174,8 +2168,8 @@ namespace VRProblemLoader
                         {
                             ID = pickup.ID,
                             Loc = pickup.Loc,
-                            WindowOpen = dt.AddMinutes((double) pickup.windowStart),
-                            WindowClose = dt.AddMinutes((double) pickup.windowEnd),
+                            WindowOpen = dt.AddMinutes(pickup.windowStart),
+                            WindowClose = dt.AddMinutes(pickup.windowEnd),
                             JobTime = new TimeSpan(0,pickup.serviceTime,0),
                             SoftWindowIsUsed = false,
                             SoftWindowClose = new DateTime(0),
@@ -2188,8 +2182,8 @@ namespace VRProblemLoader
                         {
                             ID = delivery.ID,
                             Loc = delivery.Loc,
-                            WindowOpen = dt.AddMinutes((double) delivery.windowStart),
-                            WindowClose = dt.AddMinutes((double) delivery.windowEnd),
+                            WindowOpen = dt.AddMinutes(delivery.windowStart),
+                            WindowClose = dt.AddMinutes(delivery.windowEnd),
                             JobTime = new TimeSpan(0,delivery.serviceTime,0),
                             SoftWindowIsUsed = false,
                             SoftWindowClose = new DateTime(0),
@@ -2245,9 +2239,9 @@ namespace VRProblemLoader
             timeOrDist = Math.Sqrt( ( l1.Lat - l2.Lat ) * ( l1.Lat - l2.Lat ) + ( l1.Long - l2.Long ) * ( l1.Long - l2.Long ) );
             long timeTicks;
             if( units == Units.Mins )
-                timeTicks = (long)Math.Ceiling( 600000000.0 * timeOrDist );
+                timeTicks = (long)Math.Ceiling( TimeSpan.TicksPerMinute * timeOrDist );
             else
-                timeTicks = (long)Math.Ceiling( 10000000.0 * timeOrDist );
+                timeTicks = (long)Math.Ceiling( TimeSpan.TicksPerSecond * timeOrDist );
             return new TravelTime( new TimeSpan( timeTicks ), timeOrDist );
         }
 
