@@ -108,7 +108,7 @@ namespace SimpleFramework.Controls
 		/// <summary>
 		/// Three drawing layers: border at 0, selection at 1, and text and caret at 2.
 		/// </summary>
-		internal SimpleTextBox() : base(3)
+		internal SimpleTextBox() : base(zIndexCount)
 		{
 			this.Foreground = Theme.Current.ForegroundBrush;
 			this.Typeface = Theme.Current.DefaultGlyphTypeface;
