@@ -575,32 +575,32 @@ namespace SimpleFramework.Controls
 
 			if (this.dragging)
 			{
-				SPoint p = new SPoint();
+				SPoint scrollPoint = new SPoint();
 				if (contentMousePoint.X < this.lastDragPt.X)
 				{
-					p.X = contentMousePoint.X - 10;
+					scrollPoint.X = contentMousePoint.X - 10;
 				}
 				else if (contentMousePoint.X > this.lastDragPt.X)
 				{
-					p.X = contentMousePoint.X + 10;
+					scrollPoint.X = contentMousePoint.X + 10;
 				}
 				else
 				{
-					p.X = contentMousePoint.X;
+					scrollPoint.X = contentMousePoint.X;
 				}
 				if (contentMousePoint.Y < this.lastDragPt.Y)
 				{
-					p.Y = contentMousePoint.Y - 10;
+					scrollPoint.Y = contentMousePoint.Y - 10;
 				}
 				else if (contentMousePoint.Y > this.lastDragPt.Y)
 				{
-					p.Y = contentMousePoint.Y + 10;
+					scrollPoint.Y = contentMousePoint.Y + 10;
 				}
 				else
 				{
-					p.Y = contentMousePoint.Y;
+					scrollPoint.Y = contentMousePoint.Y;
 				}
-				var effectiveDelta = this.ScrollTowardsPoint(p, true);
+				var effectiveDelta = this.ScrollTowardsPoint(scrollPoint, true);
 				autoScroll = effectiveDelta.X != 0 || effectiveDelta.Y != 0;
 			}
 
@@ -1409,11 +1409,11 @@ namespace SimpleFramework.Controls
 
 		public void InputBackspace()
 		{
-			var textBox = this.GetSelectionBox();
+			var selectionBox = this.GetSelectionBox();
 
-			if (textBox != null)
+			if (selectionBox != null)
 			{
-				this.DeleteSelectedText(textBox);
+				this.DeleteSelectedText(selectionBox);
 			}
 			else
 			{
@@ -1489,11 +1489,11 @@ namespace SimpleFramework.Controls
 
 		public void InputDelete()
 		{
-			var textBox = this.GetSelectionBox();
+			var selectionBox = this.GetSelectionBox();
 
-			if (textBox != null)
+			if (selectionBox != null)
 			{
-				this.DeleteSelectedText(textBox);
+				this.DeleteSelectedText(selectionBox);
 			}
 			else
 			{
@@ -1594,27 +1594,27 @@ namespace SimpleFramework.Controls
 				return;
 			}
 
-			var textBox = this.GetSelectionBox();
+			var selectionBox = this.GetSelectionBox();
 
 			if (select)
 			{
 				// Extending an existing selection
 
-				if (textBox != null)
+				if (selectionBox != null)
 				{
 					// The end of the selection that the caret is not on stays fixed. The caret end
 					// moves, and the pair is reordered below so that left is never greater than
 					// right.
-					int fixedPoint = textBox.caretIndex == textBox.LeftIndex ? textBox.RightIndex : textBox.LeftIndex;
+					int fixedPoint = selectionBox.caretIndex == selectionBox.LeftIndex ? selectionBox.RightIndex : selectionBox.LeftIndex;
 
 					int newCaretIndex;
 					if (moveType == CaretMove.Character)
 					{
-						newCaretIndex = Math.Max(0, textBox.caretIndex - 1);
+						newCaretIndex = Math.Max(0, selectionBox.caretIndex - 1);
 					}
 					else if (moveType == CaretMove.Word)
 					{
-						newCaretIndex = GetLeftNextWordStartIndex(this.Text, textBox.caretIndex);
+						newCaretIndex = GetLeftNextWordStartIndex(this.Text, selectionBox.caretIndex);
 					}
 					else
 					{
@@ -1624,11 +1624,11 @@ namespace SimpleFramework.Controls
 
 					if (newCaretIndex < fixedPoint)
 					{
-						this.CaretMoved(select, textBox, newCaretIndex, fixedPoint, textBox.Rows);
+						this.CaretMoved(select, selectionBox, newCaretIndex, fixedPoint, selectionBox.Rows);
 					}
 					else
 					{
-						this.CaretMoved(select, textBox, fixedPoint, newCaretIndex, textBox.Rows);
+						this.CaretMoved(select, selectionBox, fixedPoint, newCaretIndex, selectionBox.Rows);
 					}
 				}
 				else
@@ -1655,7 +1655,7 @@ namespace SimpleFramework.Controls
 					if (newCaretIndex >= 0)
 					{
 						this.CaretIndex = newCaretIndex;
-						this.CaretMoved(select, textBox, newCaretIndex, fixedPoint, new int[] { this.GetLine(this.CaretPos) });
+						this.CaretMoved(select, selectionBox, newCaretIndex, fixedPoint, new int[] { this.GetLine(this.CaretPos) });
 					}
 				}
 			}
@@ -1668,11 +1668,11 @@ namespace SimpleFramework.Controls
 				{
 					// With a selection, a plain Left collapses it to its left edge instead of
 					// moving one character. A Word move starts from that edge.
-					newCaretIndex = textBox == null ? this.CaretIndex - 1 : textBox.LeftIndex;
+					newCaretIndex = selectionBox == null ? this.CaretIndex - 1 : selectionBox.LeftIndex;
 				}
 				else if (moveType == CaretMove.Word)
 				{
-					newCaretIndex = GetLeftNextWordStartIndex(this.Text, textBox == null ? this.CaretIndex : textBox.LeftIndex);
+					newCaretIndex = GetLeftNextWordStartIndex(this.Text, selectionBox == null ? this.CaretIndex : selectionBox.LeftIndex);
 				}
 				else
 				{
@@ -1682,7 +1682,7 @@ namespace SimpleFramework.Controls
 				if (newCaretIndex >= 0)
 				{
 					this.CaretIndex = newCaretIndex;
-					this.CaretMoved(select, textBox, 0, 0, null);
+					this.CaretMoved(select, selectionBox, 0, 0, null);
 				}
 			}
 		}
@@ -1694,24 +1694,24 @@ namespace SimpleFramework.Controls
 				return;
 			}
 
-			var textBox = this.GetSelectionBox();
+			var selectionBox = this.GetSelectionBox();
 
 			if (select)
 			{
 				// Extending an existing selection
 
-				if (textBox != null)
+				if (selectionBox != null)
 				{
-					int fixedPoint = textBox.caretIndex == textBox.LeftIndex ? textBox.RightIndex : textBox.LeftIndex;
+					int fixedPoint = selectionBox.caretIndex == selectionBox.LeftIndex ? selectionBox.RightIndex : selectionBox.LeftIndex;
 
 					int newCaretIndex;
 					if (caretMove == CaretMove.Character)
 					{
-						newCaretIndex = Math.Min(this.Text.Length, textBox.caretIndex + 1);
+						newCaretIndex = Math.Min(this.Text.Length, selectionBox.caretIndex + 1);
 					}
 					else if (caretMove == CaretMove.Word)
 					{
-						newCaretIndex = GetRightNextWordStartIndex(this.Text, textBox.caretIndex);
+						newCaretIndex = GetRightNextWordStartIndex(this.Text, selectionBox.caretIndex);
 					}
 					else
 					{
@@ -1721,11 +1721,11 @@ namespace SimpleFramework.Controls
 
 					if (newCaretIndex < fixedPoint)
 					{
-						this.CaretMoved(select, textBox, newCaretIndex, fixedPoint, textBox.Rows);
+						this.CaretMoved(select, selectionBox, newCaretIndex, fixedPoint, selectionBox.Rows);
 					}
 					else
 					{
-						this.CaretMoved(select, textBox, fixedPoint, newCaretIndex, textBox.Rows);
+						this.CaretMoved(select, selectionBox, fixedPoint, newCaretIndex, selectionBox.Rows);
 					}
 				}
 				else
@@ -1753,7 +1753,7 @@ namespace SimpleFramework.Controls
 					if (newCaretIndex <= this.Text.Length)
 					{
 						this.CaretIndex = newCaretIndex;
-						this.CaretMoved(select, textBox, fixedPoint, newCaretIndex, new int[] { this.GetLine(this.CaretPos) });
+						this.CaretMoved(select, selectionBox, fixedPoint, newCaretIndex, new int[] { this.GetLine(this.CaretPos) });
 					}
 				}
 			}
@@ -1765,11 +1765,11 @@ namespace SimpleFramework.Controls
 				if (caretMove == CaretMove.Character)
 				{
 					// With a selection, a plain Right collapses it to its right edge.
-					newCaretIndex = textBox == null ? this.CaretIndex + 1 : textBox.RightIndex;
+					newCaretIndex = selectionBox == null ? this.CaretIndex + 1 : selectionBox.RightIndex;
 				}
 				else if (caretMove == CaretMove.Word)
 				{
-					newCaretIndex = GetRightNextWordStartIndex(this.Text, textBox == null ? this.CaretIndex : textBox.RightIndex);
+					newCaretIndex = GetRightNextWordStartIndex(this.Text, selectionBox == null ? this.CaretIndex : selectionBox.RightIndex);
 				}
 				else
 				{
@@ -1779,7 +1779,7 @@ namespace SimpleFramework.Controls
 				if (newCaretIndex <= this.Text.Length)
 				{
 					this.CaretIndex = newCaretIndex;
-					this.CaretMoved(select, textBox, 0, 0, null);
+					this.CaretMoved(select, selectionBox, 0, 0, null);
 				}
 			}
 		}
