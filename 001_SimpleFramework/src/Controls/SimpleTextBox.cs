@@ -663,11 +663,9 @@ namespace SimpleFramework.Controls
 			int firstRow = rows[0];
 			int lastRow = rows[rows.Length - 1];
 
-			double realStartRectY = this.GetLinePosition(firstRow);
-			double drawingStartY = realStartRectY;
+			double drawingStartY = this.GetLinePosition(firstRow);
 
-			double endLineY = this.GetLinePosition(lastRow);
-			double endY = endLineY;
+			double endY = this.GetLinePosition(lastRow);
 			endY += this.GetRowHeight(lastRow);
 
 			// Determine X coordinates...
