@@ -239,7 +239,7 @@ namespace SimpleFramework.Controls
 
         private void FillViewport()
         {
-            double xClip = 0;
+            double xClip = xClipMargin;
 
             double viewportRight = ViewportLeft + ViewportWidth;
             double viewportLeft = ViewportLeft - xClip;
@@ -311,7 +311,7 @@ namespace SimpleFramework.Controls
 
         private void AddRemoveVisualsInColumn(TileColumn column)
         {
-            double yClip = 0;
+            double yClip = yClipMargin;
 
             double viewportTop = ViewportTop - yClip;
             double viewportBottom = ViewportTop + ViewportHeight + yClip;
