@@ -241,19 +241,18 @@ namespace SimpleFramework.Controls
         {
             double xClip = xClipMargin;
 
-            double viewportRight = ViewportLeft + ViewportWidth;
             double viewportLeft = ViewportLeft - xClip;
-            double viewportBottom = viewportRight + xClip;
+            double viewportRight = ViewportLeft + ViewportWidth + xClip;
 
             // Every new column starts at the first column's top tile, so all columns share one
             // vertical grid before each is extended on its own.
-            double t = firstColumn.First.Top;
+            double firstTileTop = firstColumn.First.Top;
 
             // The 0.000001 tolerance keeps floating-point error from adding or dropping a tile
             // whose edge lies exactly on the viewport edge.
             while (firstColumn.Left > viewportLeft + 0.000001)
             {
-                TileColumn tileColumn = CreateColumn(firstColumn.Left - tileWidth, t);
+                TileColumn tileColumn = CreateColumn(firstColumn.Left - tileWidth, firstTileTop);
                 tileColumn.Next = firstColumn;
                 tileColumn.Prev = null;
 
@@ -267,9 +266,9 @@ namespace SimpleFramework.Controls
             double columnTileWidth = tileWidth;
             double curRight = lastColumn.Left + tileWidth;
 
-            while (curRight < viewportBottom - 0.000001)
+            while (curRight < viewportRight - 0.000001)
             {
-                TileColumn tileColumn = CreateColumn(lastColumn.Left + tileWidth, t);
+                TileColumn tileColumn = CreateColumn(lastColumn.Left + tileWidth, firstTileTop);
 
                 tileColumn.Prev = lastColumn;
                 tileColumn.Next = null;
@@ -290,7 +289,7 @@ namespace SimpleFramework.Controls
                 firstColumn.Prev = null;
             }
 
-            while (curRight - columnTileWidth > viewportBottom + 0.000001)
+            while (curRight - columnTileWidth > viewportRight + 0.000001)
             {
                 RemoveTileColumn(lastColumn);
                 lastColumn = lastColumn.Prev;
