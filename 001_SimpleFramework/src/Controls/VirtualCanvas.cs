@@ -458,15 +458,15 @@ namespace SimpleFramework.Controls
             LastRow = lastRow;
         }
 
-        internal void Add(TileVisual bv)
+        internal void Add(TileVisual visual)
         {
-            Visuals.Add(bv);
-            bv.AddTile(this);
+            Visuals.Add(visual);
+            visual.AddTile(this);
         }
 
-        internal void Remove(TileVisual bv)
+        internal void Remove(TileVisual visual)
         {
-            if (!Visuals.Remove(bv))
+            if (!Visuals.Remove(visual))
                 Console.WriteLine("Warning: Attempted to remove a visual not present in tile.");
         }
     }
