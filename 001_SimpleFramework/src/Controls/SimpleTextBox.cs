@@ -719,8 +719,7 @@ namespace SimpleFramework.Controls
 		private double GetRowHeight(int row)
 		{
 			var glyphs = Theme.Current.DefaultGlyphTypeface;
-			double result = glyphs.Height * this.FontSize;
-			return result;
+			return glyphs.Height * this.FontSize;
 		}
 
 		/// <summary>
@@ -749,26 +748,21 @@ namespace SimpleFramework.Controls
 		{
 			// Convert screen coordinate to a text box client coordinate
 
-			var result = new SPoint(
+			return new SPoint(
 				containerPoint.X - this.ActualLeft - this.viewportTranslate.X,
 				containerPoint.Y - this.ActualTop - this.viewportTranslate.Y);
-
-			return result;
 		}
 
 		private SPoint ConvertElementPointToContainerPoint(SPoint elementPoint)
 		{
 			// Convert element point to screen point.
 
-			var result = new SPoint(elementPoint.X + this.ActualLeft, elementPoint.Y + this.ActualTop);
-
-			return result;
+			return new SPoint(elementPoint.X + this.ActualLeft, elementPoint.Y + this.ActualTop);
 		}
 
 		private SPoint ConvertContentPointToElementPoint(SPoint contentPoint)
 		{
-			var result = new SPoint(contentPoint.X + this.viewportTranslate.X, contentPoint.Y + this.viewportTranslate.Y);
-			return result;
+			return new SPoint(contentPoint.X + this.viewportTranslate.X, contentPoint.Y + this.viewportTranslate.Y);
 		}
 
 		#endregion
