@@ -394,9 +394,7 @@ namespace SimpleFramework.Controls
         {
             Tile tile = CreateNewTile(left, top);
 
-            TileColumn c = new TileColumn() { Left = left, First = tile, Last = tile };
-
-            return c;
+            return new TileColumn() { Left = left, First = tile, Last = tile };
         }
         
         protected Tile CreateBlankTileVisual(double left, double top)
