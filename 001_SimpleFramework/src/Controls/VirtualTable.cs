@@ -169,9 +169,6 @@ namespace SimpleFramework.Controls
             double tileRight = tileLeft + tileWidth;
             double tileBottom = Math.Min(tileTop + tileHeight, TableHeight);
 
-            double bp1 = tileLeft;
-            double bp2 = tileRight;
-
             double columnLeft = tileLeft;
             double columnRight = tileRight;
 
@@ -181,21 +178,21 @@ namespace SimpleFramework.Controls
 
             if (tileBottom > tileTop)
             {
-                double columnIndex = tableLeft;
-                double offset = outerPen.Thickness / 2.0;
-                double offset2 = innerPen.Thickness / 2.0;
-                if (tableLeft >= bp1 && tableLeft <= bp2)
+                double columnEdge = tableLeft;
+                double outerOffset = outerPen.Thickness / 2.0;
+                double innerOffset = innerPen.Thickness / 2.0;
+                if (tableLeft >= tileLeft && tableLeft <= tileRight)
                 {
-                    DrawingFunctions.DrawLine(drawingContext, outerPen, new SPoint(tableLeft + offset, tileTop), new SPoint(tableLeft + offset, tileBottom));
+                    DrawingFunctions.DrawLine(drawingContext, outerPen, new SPoint(tableLeft + outerOffset, tileTop), new SPoint(tableLeft + outerOffset, tileBottom));
                 }
                 // Walks inner edges only, one fewer than the columns; the table's outer edges are
                 // drawn separately with the outer pen.
                 for (int i = 0; i < ColumnCount - 1; i++)
                 {
-                    columnIndex += GetColumnWidth(i);
-                    if (columnIndex >= columnLeft && columnIndex <= columnRight)
+                    columnEdge += GetColumnWidth(i);
+                    if (columnEdge >= columnLeft && columnEdge <= columnRight)
                     {
-                        DrawingFunctions.DrawLine(drawingContext, innerPen, new SPoint(columnIndex - offset2, tileTop), new SPoint(columnIndex - offset2, tileBottom));
+                        DrawingFunctions.DrawLine(drawingContext, innerPen, new SPoint(columnEdge - innerOffset, tileTop), new SPoint(columnEdge - innerOffset, tileBottom));
                         if (firstColumn < 0)
                         {
                             firstColumn = i;
@@ -204,14 +201,14 @@ namespace SimpleFramework.Controls
                     lastColumn = i;
                     // Edges are accumulated in order, so once one passes the tile's right side no
                     // later edge can fall inside it.
-                    if (columnIndex > columnRight)
+                    if (columnEdge > columnRight)
                     {
                         break;
                     }
                 }
-                if (tableRight >= bp1 && tableRight <= bp2)
+                if (tableRight >= tileLeft && tableRight <= tileRight)
                 {
-                    DrawingFunctions.DrawLine(drawingContext, outerPen, new SPoint(tableRight - offset, tileTop), new SPoint(tableRight - offset, tileBottom));
+                    DrawingFunctions.DrawLine(drawingContext, outerPen, new SPoint(tableRight - outerOffset, tileTop), new SPoint(tableRight - outerOffset, tileBottom));
                     // When the table's right edge is in this tile, the last column is reported as
                     // the table's final column.
                     lastColumn = ColumnCount - 1;
@@ -893,11 +890,11 @@ namespace SimpleFramework.Controls
             }
         }
 
-        internal static string CreateHashKey(int a, int b)
+        internal static string CreateHashKey(int row, int col)
         {
             // Builds the cache key from row and column with letter separators. Without them, row 1
             // col 23 and row 12 col 3 would collide; with them they give "r1c23" and "r12c3".
-            return "r" + a.ToString() + "c" + b.ToString();
+            return "r" + row.ToString() + "c" + col.ToString();
         }
 
         internal static long CreateHashKeyLong(int a, int b)
@@ -935,9 +932,8 @@ namespace SimpleFramework.Controls
                     for (int row = tile.FirstRow; row <= tile.LastRow; row++)
                     {
 
-                        var (rowX, rowWidth) = GetCellHorizontalContentBounds(row, col);
-                        double rowXInTile = rowX;
-                        if (rowWidth > columnLeft && rowXInTile < columnRight)
+                        var (cellLeft, cellRight) = GetCellHorizontalContentBounds(row, col);
+                        if (cellRight > columnLeft && cellLeft < columnRight)
                         {
                             // the content is on the screen - draw it out.
                             AddCellVisuals(tile, row, col);
