@@ -973,12 +973,8 @@ namespace SimpleFramework.Controls
 
         void AddContentInCell(int row, int col)
         {
-            var (xOffset, right) = GetCellHorizontalContentBounds(row, col);
-            double cellLeft = xOffset;
-            double cellRight = right;
-            var (yOffset, bottom) = GetCellVerticalContentBounds(row, col);
-            double cellTop = yOffset;
-            double cellBottom = bottom;
+            var (cellLeft, cellRight) = GetCellHorizontalContentBounds(row, col);
+            var (cellTop, cellBottom) = GetCellVerticalContentBounds(row, col);
 
             TileColumn? column = firstColumn;
             while (column != null)
