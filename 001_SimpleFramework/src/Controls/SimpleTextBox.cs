@@ -108,7 +108,7 @@ namespace SimpleFramework.Controls
 		/// <summary>
 		/// Three drawing layers: border at 0, selection at 1, and text and caret at 2.
 		/// </summary>
-		internal SimpleTextBox() : base(3)
+		internal SimpleTextBox() : base(zIndexCount)
 		{
 			this.Foreground = Theme.Current.ForegroundBrush;
 			this.Typeface = Theme.Current.DefaultGlyphTypeface;
@@ -575,32 +575,32 @@ namespace SimpleFramework.Controls
 
 			if (this.dragging)
 			{
-				SPoint p = new SPoint();
+				SPoint scrollPoint = new SPoint();
 				if (contentMousePoint.X < this.lastDragPt.X)
 				{
-					p.X = contentMousePoint.X - 10;
+					scrollPoint.X = contentMousePoint.X - 10;
 				}
 				else if (contentMousePoint.X > this.lastDragPt.X)
 				{
-					p.X = contentMousePoint.X + 10;
+					scrollPoint.X = contentMousePoint.X + 10;
 				}
 				else
 				{
-					p.X = contentMousePoint.X;
+					scrollPoint.X = contentMousePoint.X;
 				}
 				if (contentMousePoint.Y < this.lastDragPt.Y)
 				{
-					p.Y = contentMousePoint.Y - 10;
+					scrollPoint.Y = contentMousePoint.Y - 10;
 				}
 				else if (contentMousePoint.Y > this.lastDragPt.Y)
 				{
-					p.Y = contentMousePoint.Y + 10;
+					scrollPoint.Y = contentMousePoint.Y + 10;
 				}
 				else
 				{
-					p.Y = contentMousePoint.Y;
+					scrollPoint.Y = contentMousePoint.Y;
 				}
-				var effectiveDelta = this.ScrollTowardsPoint(p, true);
+				var effectiveDelta = this.ScrollTowardsPoint(scrollPoint, true);
 				autoScroll = effectiveDelta.X != 0 || effectiveDelta.Y != 0;
 			}
 
@@ -663,11 +663,9 @@ namespace SimpleFramework.Controls
 			int firstRow = rows[0];
 			int lastRow = rows[rows.Length - 1];
 
-			double realStartRectY = this.GetLinePosition(firstRow);
-			double drawingStartY = realStartRectY;
+			double drawingStartY = this.GetLinePosition(firstRow);
 
-			double endLineY = this.GetLinePosition(lastRow);
-			double endY = endLineY;
+			double endY = this.GetLinePosition(lastRow);
 			endY += this.GetRowHeight(lastRow);
 
 			// Determine X coordinates...
@@ -721,8 +719,7 @@ namespace SimpleFramework.Controls
 		private double GetRowHeight(int row)
 		{
 			var glyphs = Theme.Current.DefaultGlyphTypeface;
-			double result = glyphs.Height * this.FontSize;
-			return result;
+			return glyphs.Height * this.FontSize;
 		}
 
 		/// <summary>
@@ -751,26 +748,21 @@ namespace SimpleFramework.Controls
 		{
 			// Convert screen coordinate to a text box client coordinate
 
-			var result = new SPoint(
+			return new SPoint(
 				containerPoint.X - this.ActualLeft - this.viewportTranslate.X,
 				containerPoint.Y - this.ActualTop - this.viewportTranslate.Y);
-
-			return result;
 		}
 
 		private SPoint ConvertElementPointToContainerPoint(SPoint elementPoint)
 		{
 			// Convert element point to screen point.
 
-			var result = new SPoint(elementPoint.X + this.ActualLeft, elementPoint.Y + this.ActualTop);
-
-			return result;
+			return new SPoint(elementPoint.X + this.ActualLeft, elementPoint.Y + this.ActualTop);
 		}
 
 		private SPoint ConvertContentPointToElementPoint(SPoint contentPoint)
 		{
-			var result = new SPoint(contentPoint.X + this.viewportTranslate.X, contentPoint.Y + this.viewportTranslate.Y);
-			return result;
+			return new SPoint(contentPoint.X + this.viewportTranslate.X, contentPoint.Y + this.viewportTranslate.Y);
 		}
 
 		#endregion
@@ -1409,11 +1401,11 @@ namespace SimpleFramework.Controls
 
 		public void InputBackspace()
 		{
-			var textBox = this.GetSelectionBox();
+			var selectionBox = this.GetSelectionBox();
 
-			if (textBox != null)
+			if (selectionBox != null)
 			{
-				this.DeleteSelectedText(textBox);
+				this.DeleteSelectedText(selectionBox);
 			}
 			else
 			{
@@ -1489,11 +1481,11 @@ namespace SimpleFramework.Controls
 
 		public void InputDelete()
 		{
-			var textBox = this.GetSelectionBox();
+			var selectionBox = this.GetSelectionBox();
 
-			if (textBox != null)
+			if (selectionBox != null)
 			{
-				this.DeleteSelectedText(textBox);
+				this.DeleteSelectedText(selectionBox);
 			}
 			else
 			{
@@ -1594,27 +1586,27 @@ namespace SimpleFramework.Controls
 				return;
 			}
 
-			var textBox = this.GetSelectionBox();
+			var selectionBox = this.GetSelectionBox();
 
 			if (select)
 			{
 				// Extending an existing selection
 
-				if (textBox != null)
+				if (selectionBox != null)
 				{
 					// The end of the selection that the caret is not on stays fixed. The caret end
 					// moves, and the pair is reordered below so that left is never greater than
 					// right.
-					int fixedPoint = textBox.caretIndex == textBox.LeftIndex ? textBox.RightIndex : textBox.LeftIndex;
+					int fixedPoint = selectionBox.caretIndex == selectionBox.LeftIndex ? selectionBox.RightIndex : selectionBox.LeftIndex;
 
 					int newCaretIndex;
 					if (moveType == CaretMove.Character)
 					{
-						newCaretIndex = Math.Max(0, textBox.caretIndex - 1);
+						newCaretIndex = Math.Max(0, selectionBox.caretIndex - 1);
 					}
 					else if (moveType == CaretMove.Word)
 					{
-						newCaretIndex = GetLeftNextWordStartIndex(this.Text, textBox.caretIndex);
+						newCaretIndex = GetLeftNextWordStartIndex(this.Text, selectionBox.caretIndex);
 					}
 					else
 					{
@@ -1624,11 +1616,11 @@ namespace SimpleFramework.Controls
 
 					if (newCaretIndex < fixedPoint)
 					{
-						this.CaretMoved(select, textBox, newCaretIndex, fixedPoint, textBox.Rows);
+						this.CaretMoved(select, selectionBox, newCaretIndex, fixedPoint, selectionBox.Rows);
 					}
 					else
 					{
-						this.CaretMoved(select, textBox, fixedPoint, newCaretIndex, textBox.Rows);
+						this.CaretMoved(select, selectionBox, fixedPoint, newCaretIndex, selectionBox.Rows);
 					}
 				}
 				else
@@ -1655,7 +1647,7 @@ namespace SimpleFramework.Controls
 					if (newCaretIndex >= 0)
 					{
 						this.CaretIndex = newCaretIndex;
-						this.CaretMoved(select, textBox, newCaretIndex, fixedPoint, new int[] { this.GetLine(this.CaretPos) });
+						this.CaretMoved(select, selectionBox, newCaretIndex, fixedPoint, new int[] { this.GetLine(this.CaretPos) });
 					}
 				}
 			}
@@ -1668,11 +1660,11 @@ namespace SimpleFramework.Controls
 				{
 					// With a selection, a plain Left collapses it to its left edge instead of
 					// moving one character. A Word move starts from that edge.
-					newCaretIndex = textBox == null ? this.CaretIndex - 1 : textBox.LeftIndex;
+					newCaretIndex = selectionBox == null ? this.CaretIndex - 1 : selectionBox.LeftIndex;
 				}
 				else if (moveType == CaretMove.Word)
 				{
-					newCaretIndex = GetLeftNextWordStartIndex(this.Text, textBox == null ? this.CaretIndex : textBox.LeftIndex);
+					newCaretIndex = GetLeftNextWordStartIndex(this.Text, selectionBox == null ? this.CaretIndex : selectionBox.LeftIndex);
 				}
 				else
 				{
@@ -1682,7 +1674,7 @@ namespace SimpleFramework.Controls
 				if (newCaretIndex >= 0)
 				{
 					this.CaretIndex = newCaretIndex;
-					this.CaretMoved(select, textBox, 0, 0, null);
+					this.CaretMoved(select, selectionBox, 0, 0, null);
 				}
 			}
 		}
@@ -1694,24 +1686,24 @@ namespace SimpleFramework.Controls
 				return;
 			}
 
-			var textBox = this.GetSelectionBox();
+			var selectionBox = this.GetSelectionBox();
 
 			if (select)
 			{
 				// Extending an existing selection
 
-				if (textBox != null)
+				if (selectionBox != null)
 				{
-					int fixedPoint = textBox.caretIndex == textBox.LeftIndex ? textBox.RightIndex : textBox.LeftIndex;
+					int fixedPoint = selectionBox.caretIndex == selectionBox.LeftIndex ? selectionBox.RightIndex : selectionBox.LeftIndex;
 
 					int newCaretIndex;
 					if (caretMove == CaretMove.Character)
 					{
-						newCaretIndex = Math.Min(this.Text.Length, textBox.caretIndex + 1);
+						newCaretIndex = Math.Min(this.Text.Length, selectionBox.caretIndex + 1);
 					}
 					else if (caretMove == CaretMove.Word)
 					{
-						newCaretIndex = GetRightNextWordStartIndex(this.Text, textBox.caretIndex);
+						newCaretIndex = GetRightNextWordStartIndex(this.Text, selectionBox.caretIndex);
 					}
 					else
 					{
@@ -1721,11 +1713,11 @@ namespace SimpleFramework.Controls
 
 					if (newCaretIndex < fixedPoint)
 					{
-						this.CaretMoved(select, textBox, newCaretIndex, fixedPoint, textBox.Rows);
+						this.CaretMoved(select, selectionBox, newCaretIndex, fixedPoint, selectionBox.Rows);
 					}
 					else
 					{
-						this.CaretMoved(select, textBox, fixedPoint, newCaretIndex, textBox.Rows);
+						this.CaretMoved(select, selectionBox, fixedPoint, newCaretIndex, selectionBox.Rows);
 					}
 				}
 				else
@@ -1753,7 +1745,7 @@ namespace SimpleFramework.Controls
 					if (newCaretIndex <= this.Text.Length)
 					{
 						this.CaretIndex = newCaretIndex;
-						this.CaretMoved(select, textBox, fixedPoint, newCaretIndex, new int[] { this.GetLine(this.CaretPos) });
+						this.CaretMoved(select, selectionBox, fixedPoint, newCaretIndex, new int[] { this.GetLine(this.CaretPos) });
 					}
 				}
 			}
@@ -1765,11 +1757,11 @@ namespace SimpleFramework.Controls
 				if (caretMove == CaretMove.Character)
 				{
 					// With a selection, a plain Right collapses it to its right edge.
-					newCaretIndex = textBox == null ? this.CaretIndex + 1 : textBox.RightIndex;
+					newCaretIndex = selectionBox == null ? this.CaretIndex + 1 : selectionBox.RightIndex;
 				}
 				else if (caretMove == CaretMove.Word)
 				{
-					newCaretIndex = GetRightNextWordStartIndex(this.Text, textBox == null ? this.CaretIndex : textBox.RightIndex);
+					newCaretIndex = GetRightNextWordStartIndex(this.Text, selectionBox == null ? this.CaretIndex : selectionBox.RightIndex);
 				}
 				else
 				{
@@ -1779,7 +1771,7 @@ namespace SimpleFramework.Controls
 				if (newCaretIndex <= this.Text.Length)
 				{
 					this.CaretIndex = newCaretIndex;
-					this.CaretMoved(select, textBox, 0, 0, null);
+					this.CaretMoved(select, selectionBox, 0, 0, null);
 				}
 			}
 		}

@@ -239,21 +239,20 @@ namespace SimpleFramework.Controls
 
         private void FillViewport()
         {
-            double xClip = 0;
+            double xClip = xClipMargin;
 
-            double viewportRight = ViewportLeft + ViewportWidth;
             double viewportLeft = ViewportLeft - xClip;
-            double viewportBottom = viewportRight + xClip;
+            double viewportRight = ViewportLeft + ViewportWidth + xClip;
 
             // Every new column starts at the first column's top tile, so all columns share one
             // vertical grid before each is extended on its own.
-            double t = firstColumn.First.Top;
+            double firstTileTop = firstColumn.First.Top;
 
             // The 0.000001 tolerance keeps floating-point error from adding or dropping a tile
             // whose edge lies exactly on the viewport edge.
             while (firstColumn.Left > viewportLeft + 0.000001)
             {
-                TileColumn tileColumn = CreateColumn(firstColumn.Left - tileWidth, t);
+                TileColumn tileColumn = CreateColumn(firstColumn.Left - tileWidth, firstTileTop);
                 tileColumn.Next = firstColumn;
                 tileColumn.Prev = null;
 
@@ -267,9 +266,9 @@ namespace SimpleFramework.Controls
             double columnTileWidth = tileWidth;
             double curRight = lastColumn.Left + tileWidth;
 
-            while (curRight < viewportBottom - 0.000001)
+            while (curRight < viewportRight - 0.000001)
             {
-                TileColumn tileColumn = CreateColumn(lastColumn.Left + tileWidth, t);
+                TileColumn tileColumn = CreateColumn(lastColumn.Left + tileWidth, firstTileTop);
 
                 tileColumn.Prev = lastColumn;
                 tileColumn.Next = null;
@@ -290,7 +289,7 @@ namespace SimpleFramework.Controls
                 firstColumn.Prev = null;
             }
 
-            while (curRight - columnTileWidth > viewportBottom + 0.000001)
+            while (curRight - columnTileWidth > viewportRight + 0.000001)
             {
                 RemoveTileColumn(lastColumn);
                 lastColumn = lastColumn.Prev;
@@ -311,7 +310,7 @@ namespace SimpleFramework.Controls
 
         private void AddRemoveVisualsInColumn(TileColumn column)
         {
-            double yClip = 0;
+            double yClip = yClipMargin;
 
             double viewportTop = ViewportTop - yClip;
             double viewportBottom = ViewportTop + ViewportHeight + yClip;
@@ -395,9 +394,7 @@ namespace SimpleFramework.Controls
         {
             Tile tile = CreateNewTile(left, top);
 
-            TileColumn c = new TileColumn() { Left = left, First = tile, Last = tile };
-
-            return c;
+            return new TileColumn() { Left = left, First = tile, Last = tile };
         }
         
         protected Tile CreateBlankTileVisual(double left, double top)
@@ -459,15 +456,15 @@ namespace SimpleFramework.Controls
             LastRow = lastRow;
         }
 
-        internal void Add(TileVisual bv)
+        internal void Add(TileVisual visual)
         {
-            Visuals.Add(bv);
-            bv.AddTile(this);
+            Visuals.Add(visual);
+            visual.AddTile(this);
         }
 
-        internal void Remove(TileVisual bv)
+        internal void Remove(TileVisual visual)
         {
-            if (!Visuals.Remove(bv))
+            if (!Visuals.Remove(visual))
                 Console.WriteLine("Warning: Attempted to remove a visual not present in tile.");
         }
     }
