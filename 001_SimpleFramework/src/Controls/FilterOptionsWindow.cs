@@ -78,7 +78,7 @@ namespace SimpleFramework.Controls
 				if (FilterableRowSet != null)
 				{
 					{
-						var smcf = CreateMenuItem(TableImageResources.DeleteFilter2026, "Clear Filter From \"" + column.HeaderTitle + "\"", false, column.IsFiltered);
+						var smcf = CreateMenuItem(TableImageResources.DeleteFilter, "Clear Filter From \"" + column.HeaderTitle + "\"", false, column.IsFiltered);
 						smcf.MouseUp += delegate
 						{
 							if (column.IsFiltered)

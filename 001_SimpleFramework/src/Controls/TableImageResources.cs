@@ -10,6 +10,6 @@ namespace SimpleFramework.Controls
 
         internal static GeometryImage SortDescending { get; } = new GeometryImage(new SSize(16, 16), "Sort descending");
 
-        internal static GeometryImage DeleteFilter2026 { get; } = new GeometryImage(new SSize(16, 16), "Delete filter");
+        internal static GeometryImage DeleteFilter { get; } = new GeometryImage(new SSize(16, 16), "Delete filter");
     }
 }
