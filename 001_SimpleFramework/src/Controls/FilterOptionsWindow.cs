@@ -42,21 +42,21 @@ namespace SimpleFramework.Controls
 
 			if (column.Sortable)
 			{
-				var smsa = CreateMenuItem(TableImageResources.SortAscending, "Sort A to Z", column.Sorted == TableColumn.SortOrder.Ascending, true);
-				smsa.MouseUp += delegate
+				var sortAscendingItem = CreateMenuItem(TableImageResources.SortAscending, "Sort A to Z", column.Sorted == TableColumn.SortOrder.Ascending, true);
+				sortAscendingItem.MouseUp += delegate
 				{
 					table.SortColumn(column, TableColumn.SortOrder.Ascending);
 					Close(WindowResult.OK);
 				};
-				grid.SetCellContent(0, 0, smsa);
+				grid.SetCellContent(0, 0, sortAscendingItem);
 
-				var smsd = CreateMenuItem(TableImageResources.SortDescending, "Sort Z to A", column.Sorted == TableColumn.SortOrder.Descending, true);
-				smsd.MouseUp += delegate
+				var sortDescendingItem = CreateMenuItem(TableImageResources.SortDescending, "Sort Z to A", column.Sorted == TableColumn.SortOrder.Descending, true);
+				sortDescendingItem.MouseUp += delegate
 				{
 					table.SortColumn(column, TableColumn.SortOrder.Descending);
 					Close(WindowResult.OK);
 				};
-				grid.SetCellContent(1, 0, smsd);
+				grid.SetCellContent(1, 0, sortDescendingItem);
 				grid.SetCellContent(2, 0, CreateSeparator());
 			}
 			else
@@ -74,12 +74,12 @@ namespace SimpleFramework.Controls
 			{
 				// The filter list comes only from the row set at index 1; index 0 is taken to be
 				// the header row set.
-				FilterableRowSet FilterableRowSet = table.tableDataSource.RowSets[1] as FilterableRowSet;
-				if (FilterableRowSet != null)
+				FilterableRowSet filterableRowSet = table.tableDataSource.RowSets[1] as FilterableRowSet;
+				if (filterableRowSet != null)
 				{
 					{
-						var smcf = CreateMenuItem(TableImageResources.DeleteFilter, "Clear Filter From \"" + column.HeaderTitle + "\"", false, column.IsFiltered);
-						smcf.MouseUp += delegate
+						var clearFilterItem = CreateMenuItem(TableImageResources.DeleteFilter, "Clear Filter From \"" + column.HeaderTitle + "\"", false, column.IsFiltered);
+						clearFilterItem.MouseUp += delegate
 						{
 							if (column.IsFiltered)
 							{
@@ -87,7 +87,7 @@ namespace SimpleFramework.Controls
 								Close(WindowResult.OK);
 							}
 						};
-						grid.SetCellContent(3, 0, smcf);
+						grid.SetCellContent(3, 0, clearFilterItem);
 						grid.SetCellContent(4, 0, CreateSeparator());
 					}
 
@@ -125,7 +125,7 @@ namespace SimpleFramework.Controls
 
 					grid.SetCellContent(5, 0, textBox);
 
-					filterColumnDataSource = new FilterColumnDataSource(FilterableRowSet, column);
+					filterColumnDataSource = new FilterColumnDataSource(filterableRowSet, column);
 					filterTable = new ScrollableTable(filterColumnDataSource);
 					filterTable.HideHeader();
 					filterTable.Table.Body.ColumnPen = null;
@@ -158,7 +158,7 @@ namespace SimpleFramework.Controls
 
 			var filterOkCancelButtonGrid = new SimplePanel();
 
-			const double rsp = 8;
+			const double buttonSpacing = 8;
 			// cancel button
 			var cancelButton = new SimpleButton
 			{
@@ -167,7 +167,7 @@ namespace SimpleFramework.Controls
 				Width = 60,
 				Height = buttonHeight,
 				VerticalAlignment = SimpleVerticalAlignment.Center,
-				Margin = new SimpleThickness(0, 0, rsp, 0),
+				Margin = new SimpleThickness(0, 0, buttonSpacing, 0),
 			};
 			cancelButton.Click += delegate { Close(WindowResult.Cancel); };
 
@@ -175,7 +175,7 @@ namespace SimpleFramework.Controls
 			{
 				Label = "OK",
 				HorizontalAlignment = SimpleHorizontalAlignment.Right,
-				Margin = new SimpleThickness(0, 0, cancelButton.Width + rsp + rsp, rsp),
+				Margin = new SimpleThickness(0, 0, cancelButton.Width + buttonSpacing + buttonSpacing, buttonSpacing),
 				Width = 60,
 				Height = buttonHeight,
 				VerticalAlignment = SimpleVerticalAlignment.Center
@@ -199,8 +199,8 @@ namespace SimpleFramework.Controls
 					{
 						// With the second top row ticked, the search results are added to the
 						// column's existing filter instead of replacing it.
-						bool setFilterWithOnlyThis = filterColumnDataSource.filterRowSet.AddCurrentSelectionToFilter;
-						table.AddRemoveFilter(true, column, filterColumnDataSource.filterRowSet.rowDictionary, setFilterWithOnlyThis);
+						bool addToExisting = filterColumnDataSource.filterRowSet.AddCurrentSelectionToFilter;
+						table.AddRemoveFilter(true, column, filterColumnDataSource.filterRowSet.rowDictionary, addToExisting);
 					}
 				}
 				else
