@@ -89,9 +89,9 @@ namespace SimpleFramework.Controls
 						for (int i = 0; i < rowList.Count; i++)
 						{
 							FilterRow r = rowList[i];
-							FilterRow x;
-							if (filterList.TryGetValue(FilterRow.ConvertToLookupKey(r.Text), out x))
-								r.IsChecked = x.IsChecked;
+							FilterRow storedRow;
+							if (filterList.TryGetValue(FilterRow.ConvertToLookupKey(r.Text), out storedRow))
+								r.IsChecked = storedRow.IsChecked;
 						}
 					}
 				}
@@ -134,9 +134,9 @@ namespace SimpleFramework.Controls
 							// "ABC" share the key "ABC", and the first spelling found is kept.
 							if (!rowDictionary.ContainsKey(key))
 							{
-								FilterRow x = new FilterRow(str, true);
-								rowList.Add(x);
-								rowDictionary.Add(key, x);
+								FilterRow filterRow = new FilterRow(str, true);
+								rowList.Add(filterRow);
+								rowDictionary.Add(key, filterRow);
 							}
 						}
 					}
@@ -246,18 +246,18 @@ namespace SimpleFramework.Controls
 					}
 					else
 					{
-						int restOfRows = row - topRowList.Count;
-						FilterRow fr = rowList[restOfRows];
+						int valueRowIndex = row - topRowList.Count;
+						FilterRow fr = rowList[valueRowIndex];
 						fr.IsChecked = !fr.IsChecked;
 						UpdateSelectAllChecked(fr.IsChecked);
 					}
 				}
 			}
 
-			private void SetAllRows(bool ischecked)
+			private void SetAllRows(bool isChecked)
 			{
 				for (int i = 0; i < rowList.Count; i++)
-					rowList[i].IsChecked = ischecked;
+					rowList[i].IsChecked = isChecked;
 			}
 		}
 	}
