@@ -210,26 +210,26 @@ namespace SimpleFramework.Controls {
 					var extraWidth = (int)Math.Round(extraWidthF / pixelWidth, MidpointRounding.AwayFromZero);
 					if (extraWidthF > 0 && visible > 0) {
 						//give all columns an even share of the extra width, and the remaining pixels one by one
-						(var extraWidthModVisible, var extraWidthDivVisible) = Math.DivRem(extraWidth, visible);
+						(var extraPerColumn, var leftoverPixels) = Math.DivRem(extraWidth, visible);
 
 						int done = 0;
 						foreach (var column in ColumnSet.Columns) {
 							if (column.Visible) {
-								var extraPixels = (done++ < extraWidthDivVisible ? extraWidthModVisible + 1
-										   : extraWidthModVisible) * pixelWidth;
+								var extraPixels = (done++ < leftoverPixels ? extraPerColumn + 1
+										   : extraPerColumn) * pixelWidth;
 								column.Width += extraPixels;
 							}
 						}
 					} else if (extraWidthF < 0 && numResizable > 0) {
 						//The provided new width is not enough to fit columns with their current widths, so distribute
 						//the missing width, clipping columns to their minimum width.
-						(var extraWidthModVisible, var extraWidthDivVisible) = Math.DivRem(-extraWidth, numResizable);
+						(var extraPerColumn, var leftoverPixels) = Math.DivRem(-extraWidth, numResizable);
 
 						int done = 0;
 						foreach (var column in ColumnSet.Columns) {
 							if (column.Visible && column.Width > column.MinWidth) {
-								var extraPixels = (done < extraWidthDivVisible ? extraWidthModVisible + 1
-										   : extraWidthModVisible) * pixelWidth;
+								var extraPixels = (done < leftoverPixels ? extraPerColumn + 1
+										   : extraPerColumn) * pixelWidth;
 
 								// A column that cannot give up its full share is clamped to
 								// MinWidth and does not advance done. The next column then takes
@@ -378,9 +378,9 @@ namespace SimpleFramework.Controls {
 			if (e.ChangedButton != SMouseButton.Left) {
 				return;
 			}
-			var senderCE = (SimpleFrameworkElement)sender;
-			lastClickPt = e.GetPosition(senderCE);
-			mouseCaptureElement = senderCE;
+			var senderElement = (SimpleFrameworkElement)sender;
+			lastClickPt = e.GetPosition(senderElement);
+			mouseCaptureElement = senderElement;
 			// Capturing the mouse lets a column drag keep getting move and up events after the
 			// pointer leaves the element. The capture is released on mouse-up.
 			mouseCaptureElement.CaptureMouse();
@@ -430,8 +430,8 @@ namespace SimpleFramework.Controls {
 			}
 		}
 		internal void TableMouseMove(object sender, SimpleMouseEventArgs e) {
-			var senderCE = (SimpleFrameworkElement)sender;
-			var pt = e.GetPosition(senderCE);
+			var senderElement = (SimpleFrameworkElement)sender;
+			var pt = e.GetPosition(senderElement);
 			if (dragging) {
 				DoDrag(pt);
 				e.Handled = true;
@@ -638,7 +638,7 @@ namespace SimpleFramework.Controls {
 			var columnsChanged = false;
 			// This is the sub-pixel part that was not applied. It is carried into lastDragPt so
 			// the unapplied fraction is not lost.
-			var margin = ptDelta - ptDeltaInPixels;
+			var unappliedDelta = ptDelta - ptDeltaInPixels;
 			if (ResizeColumnsToFillContainer) {
 				var newWidth = currentResizeColumn.Width + ptDeltaInPixels;
 				// In fill mode, a drag that would push the column below MinWidth is ignored
@@ -779,7 +779,7 @@ namespace SimpleFramework.Controls {
 
 			//We need to keep decimals in the resizing section of the program, else artifacts
 			//and round-off errors accumulate.
-			lastDragPt = new SPoint(pt.X - margin, pt.Y);
+			lastDragPt = new SPoint(pt.X - unappliedDelta, pt.Y);
 		}
 
 		// There exists a 5 pixel zone around the boundary between columns where a column
