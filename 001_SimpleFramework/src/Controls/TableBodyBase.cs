@@ -11,7 +11,7 @@ internal class TableBodyBase : VirtualTable
 {
     protected ReadOnlyTable table;
     private TileVisual resizeLineVisual;
-    private STranslateTransform resizelineTranslate;
+    private STranslateTransform resizeLineTranslate;
     private TileVisual rowHighlightOverlay;
     internal SBrush RowHighlightBrush;
     protected const double tableTop = 0;
@@ -75,7 +75,7 @@ internal class TableBodyBase : VirtualTable
     {
         this.table = table;
         this.rowSet = rowSet;
-        resizelineTranslate = GraphicsInterface.Current.CreateTranslateTransform();
+        resizeLineTranslate = GraphicsInterface.Current.CreateTranslateTransform();
         typeface = Theme.Current.TableGlyphTypeface;
         culture = System.Globalization.CultureInfo.InvariantCulture;
         fontSize = 11;
@@ -213,8 +213,8 @@ internal class TableBodyBase : VirtualTable
         endRow = Math.Min(endRow, rowSet.RowCount - 1);
         var curTopBeyondBottomOrTableBottom = Math.Min(tileTop + tileHeight, TableHeight);
 
-        SPen sPen = this.RowPen;
-        SPen bPen = this.RowPen;
+        SPen outerRowPen = this.RowPen;
+        SPen innerRowPen = this.RowPen;
 
         if (tileWidthClipped > 0)
         {
@@ -225,8 +225,8 @@ internal class TableBodyBase : VirtualTable
 
             // Only the header draws a top line, and only over row zero; body rows get their upper
             // edge from the bottom border of the row above.
-            if (sPen != null && this is TableHeader && firstRow == 0 && Cmp.GE(p1.Y, tileTop) && Cmp.LE(p1.Y, curTopBeyondBottomOrTableBottom)) // only top border at the very top
-                DrawRowTopBorder(drawingContext, sPen, p1, p2);
+            if (outerRowPen != null && this is TableHeader && firstRow == 0 && Cmp.GE(p1.Y, tileTop) && Cmp.LE(p1.Y, curTopBeyondBottomOrTableBottom)) // only top border at the very top
+                DrawRowTopBorder(drawingContext, outerRowPen, p1, p2);
 
             // When the tile reaches the last row, that row's bottom border is left to the block
             // below, which draws it only when the tile starts above the table bottom.
@@ -236,17 +236,17 @@ internal class TableBodyBase : VirtualTable
                 var rowHeight = GetRowHeight(rowIndex);
                 p1.Y += rowHeight;
                 p2.Y += rowHeight;
-                if (bPen != null)
-                    DrawRowBottomBorder(drawingContext, bPen, p1, p2);
+                if (innerRowPen != null)
+                    DrawRowBottomBorder(drawingContext, innerRowPen, p1, p2);
             }
 
             // top and bottom border of last row that is partially displayed
-            if (curTop < TableHeight && endRow == rowSet.RowCount - 1 && sPen != null)
+            if (curTop < TableHeight && endRow == rowSet.RowCount - 1 && outerRowPen != null)
             {
                 var rowHeight = GetRowHeight(endRow);
                 p1.Y += rowHeight;
                 p2.Y += rowHeight;
-                DrawRowBottomBorder(drawingContext, sPen, p1, p2);
+                DrawRowBottomBorder(drawingContext, outerRowPen, p1, p2);
             }
         }
         // find columns
@@ -254,8 +254,8 @@ internal class TableBodyBase : VirtualTable
         var (startColumn, startColumnLeft) = table.ConvertXCoordToColumnIndex(curLeft);
         var (endColumn, _) = table.ConvertXCoordToColumnIndex(curRight);
         endColumn = Math.Min(endColumn, table.ColumnSet.Columns.Length - 1);
-        SPen sp = this.ColumnPen;
-        SPen bp = this.ColumnPen;
+        SPen outerColumnPen = this.ColumnPen;
+        SPen innerColumnPen = this.ColumnPen;
 
 
         // draw borders around cells
@@ -264,11 +264,11 @@ internal class TableBodyBase : VirtualTable
         {
             // The table's left edge is drawn only by tiles that start at x = 0, so the line is not
             // drawn twice.
-            if (sp != null && Cmp.EQ(tileLeft, 0))
+            if (outerColumnPen != null && Cmp.EQ(tileLeft, 0))
             {
-                DrawColumnLeftBorder(drawingContext, sp, new SPoint(0, tileTop), new SPoint(0, curTopBeyondBottomOrTableBottom));
+                DrawColumnLeftBorder(drawingContext, outerColumnPen, new SPoint(0, tileTop), new SPoint(0, curTopBeyondBottomOrTableBottom));
             }
-            if (bp != null || sp != null)
+            if (innerColumnPen != null || outerColumnPen != null)
             {
                 var cur = startColumnLeft;
                 for (int columnIndex = startColumn; columnIndex <= endColumn; columnIndex++)
@@ -286,13 +286,13 @@ internal class TableBodyBase : VirtualTable
                     // interior line as a left border of the next column.
                     if (Cmp.EQ(cur, TableWidth))
                     {
-                        if (sp != null)
-                            DrawColumnRightBorder(drawingContext, sp,
+                        if (outerColumnPen != null)
+                            DrawColumnRightBorder(drawingContext, outerColumnPen,
                                             new SPoint(cur, curTop), new SPoint(cur, curTopBeyondBottomOrTableBottom));
                     }
-                    else if (bp != null)
+                    else if (innerColumnPen != null)
                     {
-                        DrawColumnLeftBorder(drawingContext, bp,
+                        DrawColumnLeftBorder(drawingContext, innerColumnPen,
                             new SPoint(cur, curTop), new SPoint(cur, curTopBeyondBottomOrTableBottom));
                     }
                 }
@@ -450,7 +450,7 @@ internal class TableBodyBase : VirtualTable
         var width = GetColumnSpanWidth(col, cell.colspan);
         var height = GetRowSpanHeight(row, cell.rowspan);
 
-        var overallHorizontaAlignment = tc.DefaultAlignment;
+        var horizontalAlignment = tc.DefaultAlignment;
         var foreground = this.ForegroundBrush;
         var leftPad = this.CellXPadding;
         var rightPad = this.CellXPadding;
@@ -460,7 +460,7 @@ internal class TableBodyBase : VirtualTable
         var style = GetCellStyle(row, col);
         if (style != null)
         {
-            overallHorizontaAlignment = style.TextHorizontalAlignment;
+            horizontalAlignment = style.TextHorizontalAlignment;
             cellTextUnderline = style.TextUnderline;
             if (cellTextUnderline)
                 cellTextUnderlinePen = style.ForegroundPen;
@@ -522,33 +522,33 @@ internal class TableBodyBase : VirtualTable
         {
             // Once any size has changed during this pass, the text is only measured and not drawn,
             // because the tiles are built again afterwards.
-            var visualEmpty = columnWidthChanged || rowHeightChanged;
+            var measureOnly = columnWidthChanged || rowHeightChanged;
             var text = cell.Object?.ToString();
             result = ReadOnlyTable.CreateCellTextVisual(drawingContext, text, left, top, width,
-                overallHorizontaAlignment, height, leftPad, rightPad, typeface, culture, fontSize,
+                horizontalAlignment, height, leftPad, rightPad, typeface, culture, fontSize,
                 foreground,
-                !tc.ExpandToContentWidth, visualEmpty, CellYPadding, CellYPadding);
+                !tc.ExpandToContentWidth, measureOnly, CellYPadding, CellYPadding);
             if (cellTextUnderline)
                 DrawingFunctions.DrawLine(drawingContext, cellTextUnderlinePen,
                     new SPoint(result.pt.X, result.pt.Y + result.textHeight),
                     new SPoint(result.pt.X + result.textWidth, result.pt.Y + result.textHeight));
-            if (cellVisual is TableItemVisual cellVisualEX)
+            if (cellVisual is TableItemVisual itemVisual)
             {
-                cellVisualEX.Rect = new SRect(result.pt.X, result.pt.Y, result.textWidth, result.textHeight);
+                itemVisual.Rect = new SRect(result.pt.X, result.pt.Y, result.textWidth, result.textHeight);
             }
         }
         else if (cell.CellContentType == CellContent.ContentType.Image)
         {
-            var visualEmpty = columnWidthChanged || rowHeightChanged;
+            var measureOnly = columnWidthChanged || rowHeightChanged;
             result = ReadOnlyTable.CreateImageVisual(drawingContext, (GeometryImage)cell.Object,
-                left, top, width, overallHorizontaAlignment, height, leftPad, rightPad, visualEmpty,
+                left, top, width, horizontalAlignment, height, leftPad, rightPad, measureOnly,
                 CellYPadding, CellYPadding, style);
         }
         else if (cell.CellContentType == CellContent.ContentType.DynamicImage)
         {
-            var visualEmpty = columnWidthChanged || rowHeightChanged;
+            var measureOnly = columnWidthChanged || rowHeightChanged;
             result = ((IDynamicTableImage)cell.Object).DrawContent(drawingContext,
-                left, top, width, overallHorizontaAlignment, height, leftPad, rightPad, visualEmpty,
+                left, top, width, horizontalAlignment, height, leftPad, rightPad, measureOnly,
                 CellYPadding, CellYPadding, style);
         }
         else if (cell.CellContentType == CellContent.ContentType.FrameworkElement)
@@ -812,14 +812,14 @@ internal class TableBodyBase : VirtualTable
 
         drawingContext.Close();
 
-        resizelineTranslate.X = 0;
-        resizeLineVisual.Transform = resizelineTranslate;
+        resizeLineTranslate.X = 0;
+        resizeLineVisual.Transform = resizeLineTranslate;
         AddVisual(resizeLineVisual);
     }
 
     internal void MoveResizingLine(double xDelta)
     {
-        resizelineTranslate.X = xDelta;
+        resizeLineTranslate.X = xDelta;
     }
 
     internal void RemoveResizingLine()
