@@ -842,7 +842,7 @@ internal class TableBodyBase : VirtualTable
         rowHeightChanged = false;
 
         var header = this.table.Header;
-        var body = (TableBodyBase)this;
+        var body = this;
         var prevWidth = body.TableWidth;
 
         var prevHeight = body.TableHeight;
