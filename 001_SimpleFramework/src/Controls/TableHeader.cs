@@ -195,7 +195,7 @@ namespace SimpleFramework.Controls
 
 			this.DeHighlightColumn();
 
-			this.headerHighlight = new TileVisual(3);
+			this.headerHighlight = new TileVisual(HighlightOverlayZIndex);
 			IDrawingContext dc = this.headerHighlight.RenderOpen();
 			const int row = 0;
 			int col = column.Index;
