@@ -103,14 +103,14 @@ namespace SimpleFramework.Controls
 
 			// These flags come from the base class and make the text visual rebuild after a size
 			// change.
-			bool shouldRedraw = columnWidthChanged || rowHeightChanged;
+			bool measureOnly = columnWidthChanged || rowHeightChanged;
 
 			DrawingResult result = ReadOnlyTable.CreateCellTextVisual(drawingContext, text, // text
 																	 x, y, // Point
 																	 textWidth, // maximum width of the text
 																	 columnHeaderAlignment, totalRowHeight,
 																	 this.CellXPadding, this.CellXPadding, typeface, culture,
-																	 fontSize, foregroundBrush, trim, shouldRedraw, this.CellYPadding, this.CellYPadding);
+																	 fontSize, foregroundBrush, trim, measureOnly, this.CellYPadding, this.CellYPadding);
 			// contentWidth includes the triangle space even when the triangle is not drawn.
 			result.contentWidth += triangleWidthAndPadding;
 			// Draw arrows on the right side of Column Header text
