@@ -85,7 +85,7 @@ public class LinkedScrollableTables
 
         // Remember the starting offset so tiles are rebuilt only if clamping left a real change;
         // scrolling past an edge that is already reached does no tile work.
-        var s = verticallyLinkedTables[0].ViewportTop;
+        var startTop = verticallyLinkedTables[0].ViewportTop;
         foreach (var table in verticallyLinkedTables)
         {
             // All tables get the same raw offset before clamping; UpdateVertScrollBar then pulls
@@ -95,7 +95,7 @@ public class LinkedScrollableTables
         UpdateVertScrollBar(); // since ViewportTop will have changed, we need to call this
 
         // after ViewportTop have been determined, now we can render the tiles
-        if (s != verticallyLinkedTables[0].ViewportTop)
+        if (startTop != verticallyLinkedTables[0].ViewportTop)
             foreach (var table in verticallyLinkedTables)
             {
                 table.AddRemoveTiles();
@@ -174,14 +174,14 @@ public class LinkedScrollableTables
         if (Cmp.EQ(distance, 0))  return;
 
         // Remembers the start so tiles are redrawn only when the clamped position really changed.
-        var s = horizontallyLinkedTables[0].ViewportLeft;
+        var startLeft = horizontallyLinkedTables[0].ViewportLeft;
         foreach (var table in horizontallyLinkedTables)
         {
             table.ViewportLeft += distance; //  UpdateHorizScrollBar may alter the ViewportLeft
         }
         UpdateHorizScrollBar(); // since ViewportLeft will have changed, we need to call this
         // after ViewportLeft have been determined, now we can render the tiles
-        if (s != horizontallyLinkedTables[0].ViewportLeft)
+        if (startLeft != horizontallyLinkedTables[0].ViewportLeft)
             foreach (var table in horizontallyLinkedTables)
             {
                 table.AddRemoveTiles();
