@@ -7,21 +7,21 @@ namespace SimpleFramework.Controls
 	public class ColumnComparer : IComparer<object[]> 
 	{
 		private int columnIndex;
-		private bool reverse;
+		private bool ascending;
 
-		public ColumnComparer(int columnIndex, bool reverse) 
+		public ColumnComparer(int columnIndex, bool ascending) 
 		{
 			this.columnIndex = columnIndex;
-			this.reverse = reverse;
+			this.ascending = ascending;
 		}
 
 		#region IComparer Members
 
 		public int Compare(object[] x, object[] y) 
 		{
-			// When reverse is true the order is ascending, and when it is false it is descending.
+			// When ascending is true the order is ascending, and when it is false it is descending.
 			// Comparison is ordinal, which is case-sensitive. A null cell throws.
-			if(reverse) 
+			if(ascending) 
 			{
 				return string.CompareOrdinal(x[columnIndex].ToString(), y[columnIndex].ToString());
 			}

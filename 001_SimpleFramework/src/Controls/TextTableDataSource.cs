@@ -61,8 +61,7 @@ namespace SimpleFramework.Controls
 		{
 			// Sorts in place, so any later read of the body sees the new row order.
 			object[][] data = bodyRowSet.tableBodyData;
-			// The bool passed to ColumnComparer is named "reverse", but here it is true for
-			// Ascending.
+			// The bool passed to ColumnComparer is true for Ascending.
 			Array.Sort(data, 0, bodyRowSet.tableBodyData.Length, new ColumnComparer(columnIndex, sortOrder == TableColumn.SortOrder.Ascending));
 		}
 	}
