@@ -81,9 +81,9 @@ namespace SimpleFramework.Media
 
         internal static SColor ParseColor(string color)
         {
-            // MatchColor trims the input and reports whether it looks like a hex form (fAlpha) or
-            // a name (fSysColor).
-            string trimmedColor = SKnownColors.MatchColor(color, out bool fSysColor, out bool fAlpha);
+            // MatchColor trims the input and reports whether it looks like a hex form (isNumericColor)
+            // or a name (isKnownColor).
+            string trimmedColor = SKnownColors.MatchColor(color, out bool isKnownColor, out bool isNumericColor);
 
             // Empty colors are not allowed
             if (trimmedColor.Length == 0)
@@ -91,14 +91,14 @@ namespace SimpleFramework.Media
                 throw new FormatException("Empty string not allowed.");
             }
 
-            if (fAlpha)
+            if (isNumericColor)
             {
                 // The hex path comes first. Strings flagged as hex never reach the name lookup.
                 return ParseHexColor(trimmedColor);
             }
             else
             {
-                if (fSysColor)
+                if (isKnownColor)
                 {
                     // An unknown name falls through to the FormatException below.
                     SKnownColor knownColor = SKnownColors.ColorStringToKnownColor(trimmedColor);
