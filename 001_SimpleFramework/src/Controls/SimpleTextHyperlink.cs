@@ -62,8 +62,8 @@ namespace SimpleFramework.Controls
             ClearDrawingVisuals();
             var textWidth = labelText.Width;
             var textHeight = labelText.Height;
-            var (pt, _) = LayoutFunctions.CalculateOffsetAndSize(Margin, HorizontalAlignment, (double)textWidth,
-                Container.Width, VerticalAlignment, (double)textHeight, Container.Height);
+            var (pt, _) = LayoutFunctions.CalculateOffsetAndSize(Margin, HorizontalAlignment, textWidth,
+                Container.Width, VerticalAlignment, textHeight, Container.Height);
             var left = pt.X;
             var top = pt.Y;
 

@@ -170,7 +170,7 @@ namespace SimpleFramework.Media
         /// </summary>
         private static int ParseHexChar(char c)
         {
-            int intChar = (int)c;
+            int intChar = c;
 
             if (intChar >= s_zeroChar && intChar <= '9')
             {
