@@ -299,9 +299,9 @@ namespace SimpleFramework.Controls
             if (Image != null)
             {
                 var imageHeightOffset = (boundingBox.Height - ImageHeight) / 2;
-                var topLeft2 = new SPoint(x, y + imageHeightOffset);
+                var imageTopLeft = new SPoint(x, y + imageHeightOffset);
 
-                Image.DrawImage(dc, topLeft2, IsEnabled);
+                Image.DrawImage(dc, imageTopLeft, IsEnabled);
             }
 
             dc.Close();

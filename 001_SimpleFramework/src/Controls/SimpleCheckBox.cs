@@ -180,8 +180,8 @@ namespace SimpleFramework.Controls
             {
                 // The mark is drawn 2 pixels larger on each side than the box so it fills the
                 // frame.
-                SPoint topLeft3 = new SPoint(x - 2, y - 2);
-                CheckImage.DrawImage(dc, topLeft3, IsEnabled, Width + 4, Height + 4);
+                SPoint checkTopLeft = new SPoint(x - 2, y - 2);
+                CheckImage.DrawImage(dc, checkTopLeft, IsEnabled, Width + 4, Height + 4);
             }
 
             // then we offset by distance to last character so
@@ -198,8 +198,8 @@ namespace SimpleFramework.Controls
                 x += Width + labelPaddingX;
 
                 // and vertically offset by distance to vertical center
-                SPoint topLeft2 = new SPoint(x, y + labelOffsetY);
-                DrawingFunctions.DrawText(dc, text, foreground, topLeft2);
+                SPoint labelTopLeft = new SPoint(x, y + labelOffsetY);
+                DrawingFunctions.DrawText(dc, text, foreground, labelTopLeft);
             }
 
             // Hit area spans the box, the gap and the label; without a label it is still box plus
