@@ -48,9 +48,9 @@ namespace SimpleFramework.Controls
             // clip reaches 12 units up to keep it.
             double textHeightOffset = 12; // Adjust clip to accomodate for the header
 
-            double EstimatedtextHeight = textHeightOffset;
+            double estimatedTextHeight = textHeightOffset;
             // With a 100x100 box at (0, 0) the clip is (-0.5, -12, 101, 113).
-            Clip = new SRect(borderOffsetX - 0.5, borderOffsetY - EstimatedtextHeight, ActualWidth + 1, ActualHeight + EstimatedtextHeight + 1);  // Adjust Clip to border size with 1 pixel margin out in all dimensions since it operates on pixel granularity during hit testing
+            Clip = new SRect(borderOffsetX - 0.5, borderOffsetY - estimatedTextHeight, ActualWidth + 1, ActualHeight + estimatedTextHeight + 1);  // Adjust Clip to border size with 1 pixel margin out in all dimensions since it operates on pixel granularity during hit testing
 
             DefaultTheme theme = Theme.Current;
 

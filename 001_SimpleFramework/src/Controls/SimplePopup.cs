@@ -39,11 +39,11 @@ namespace SimpleFramework.Controls
 
 			if (Title != null)
 			{
-				SimpleFramework.Media.SimpleFormattedText st = new(Title, theme.Culture, theme.DefaultGlyphTypeface, 13);
-				textAreaHeight += st.Height;
-				textAreaWidth = st.Width;
-				DrawingFunctions.DrawText(textDrawingContext, st, theme.PopUpForeground, new SPoint(textLeft, textTop));
-				textTop += st.Height;
+				SimpleFramework.Media.SimpleFormattedText titleText = new(Title, theme.Culture, theme.DefaultGlyphTypeface, 13);
+				textAreaHeight += titleText.Height;
+				textAreaWidth = titleText.Width;
+				DrawingFunctions.DrawText(textDrawingContext, titleText, theme.PopUpForeground, new SPoint(textLeft, textTop));
+				textTop += titleText.Height;
 			}
 
 			if (Body != null)
@@ -55,13 +55,13 @@ namespace SimpleFramework.Controls
 					textTop += offset;
 					textAreaHeight += offset;
 				}
-				SimpleFramework.Media.SimpleFormattedText s = new(Body, theme.Culture, theme.DefaultGlyphTypeface, 11);
-				textAreaHeight += s.Height;
-				if (s.Width > textAreaWidth)
+				SimpleFramework.Media.SimpleFormattedText bodyText = new(Body, theme.Culture, theme.DefaultGlyphTypeface, 11);
+				textAreaHeight += bodyText.Height;
+				if (bodyText.Width > textAreaWidth)
 				{
-					textAreaWidth = s.Width;
+					textAreaWidth = bodyText.Width;
 				}
-				DrawingFunctions.DrawText(textDrawingContext, s, theme.PopUpForeground, new SPoint(textLeft, textTop));
+				DrawingFunctions.DrawText(textDrawingContext, bodyText, theme.PopUpForeground, new SPoint(textLeft, textTop));
 			}
 
 			textDrawingContext.Close();
