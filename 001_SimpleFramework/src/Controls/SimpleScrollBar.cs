@@ -448,8 +448,8 @@ namespace SimpleFramework.Controls
 				HighlightButton(false);
 				return;
 			}
-			var translated_thumb_rect = new SRect(thumbrect.X + thumbTranslate.X, thumbrect.Y + thumbTranslate.Y, thumbrect.Width, thumbrect.Height);
-			if (translated_thumb_rect.Contains(pos))
+			var translatedThumbRect = new SRect(thumbrect.X + thumbTranslate.X, thumbrect.Y + thumbTranslate.Y, thumbrect.Width, thumbrect.Height);
+			if (translatedThumbRect.Contains(pos))
 			{
 				HighlightThumb();
 				return;
@@ -461,13 +461,13 @@ namespace SimpleFramework.Controls
 		{
 			// lastClickPos moves with each step, so every call applies only the movement since the
 			// previous event.
-			double delta_x = IsHorizontal ? pos.X - lastClickPos.X : pos.Y - lastClickPos.Y;
+			double delta = IsHorizontal ? pos.X - lastClickPos.X : pos.Y - lastClickPos.Y;
 			lastClickPos = pos;
-			if (Cmp.NE(delta_x, 0d))
+			if (Cmp.NE(delta, 0d))
 			{
 				// Converts pixels to value units; with a range of 300 over a free track of 126,
 				// moving 1 pixel changes Value by about 2.38.
-				double offset = ((Maximum - Minimum) / (tracklength - thumblength)) * delta_x;
+				double offset = ((Maximum - Minimum) / (tracklength - thumblength)) * delta;
 				ThumbMove(offset);
 			}
 		}
