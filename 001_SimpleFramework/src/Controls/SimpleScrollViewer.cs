@@ -135,12 +135,12 @@ namespace SimpleFramework.Controls
 				}
 				// When the width left is negative the bar narrows by that amount, down to zero, so
 				// it never extends past the viewer.
-				double height = Math.Max(0, viewportWidth < 0 ? VerticalScrollBar.TrackThickness + viewportWidth : VerticalScrollBar.TrackThickness);
-				double panelWidthReduction = viewportWidth + VerticalScrollBar.TrackThickness - height;
+				double barWidth = Math.Max(0, viewportWidth < 0 ? VerticalScrollBar.TrackThickness + viewportWidth : VerticalScrollBar.TrackThickness);
+				double panelWidthReduction = viewportWidth + VerticalScrollBar.TrackThickness - barWidth;
 				// With viewportWidth already reduced by the bar, the offset equals viewportWidth
 				// whenever the full thickness fits, placing the bar at the right edge of the
 				// viewport.
-				VerticalScrollBar.Redraw(new SPoint(Container.Location.X + Child.ViewportPosition.X + panelWidthReduction, Container.Location.Y + Child.ViewportPosition.Y), new SSize(height, Math.Max(0, viewportHeight)));
+				VerticalScrollBar.Redraw(new SPoint(Container.Location.X + Child.ViewportPosition.X + panelWidthReduction, Container.Location.Y + Child.ViewportPosition.Y), new SSize(barWidth, Math.Max(0, viewportHeight)));
 			}
 			else
 			{
@@ -155,11 +155,11 @@ namespace SimpleFramework.Controls
 				{
 					AddChild(HorizontalScrollBar);
 				}
-				double width = Math.Max(0, viewportHeight < 0 ? HorizontalScrollBar.TrackThickness + viewportHeight : HorizontalScrollBar.TrackThickness);
-				double panelHeightReduction = viewportHeight + HorizontalScrollBar.TrackThickness - width;
+				double barHeight = Math.Max(0, viewportHeight < 0 ? HorizontalScrollBar.TrackThickness + viewportHeight : HorizontalScrollBar.TrackThickness);
+				double panelHeightReduction = viewportHeight + HorizontalScrollBar.TrackThickness - barHeight;
 				// Same placement as the vertical bar, at the bottom edge, spanning the reduced
 				// width.
-				HorizontalScrollBar.Redraw(new SPoint(Container.Location.X + Child.ViewportPosition.X, Container.Location.Y + Child.ViewportPosition.Y + panelHeightReduction), new SSize(Math.Max(0, viewportWidth), width));
+				HorizontalScrollBar.Redraw(new SPoint(Container.Location.X + Child.ViewportPosition.X, Container.Location.Y + Child.ViewportPosition.Y + panelHeightReduction), new SSize(Math.Max(0, viewportWidth), barHeight));
 			}
 			else
 			{
@@ -197,12 +197,12 @@ namespace SimpleFramework.Controls
 				return;
 			}
 
-			double diff = Child.ViewportTop;
+			double oldTop = Child.ViewportTop;
 			Child.ViewportTop = y;
 			UpdateScrollBars();
 			// The event delta is the old offset minus the new one, so scrolling down by 10 reports
 			// -10.
-			Child.RaiseScrollEvent(Child, new ScrollableElementEventArgs(ScrollableElementEventType.Vertical, diff - Child.ViewportTop));
+			Child.RaiseScrollEvent(Child, new ScrollableElementEventArgs(ScrollableElementEventType.Vertical, oldTop - Child.ViewportTop));
 		}
 
 		private void VerticalScrollBar_Scroll(object sender, SimpleScrollbarEventArgs e)
@@ -239,10 +239,10 @@ namespace SimpleFramework.Controls
 				return;
 			}
 
-			double diff = Child.ViewportLeft;
+			double oldLeft = Child.ViewportLeft;
 			Child.ViewportLeft = x;
 			UpdateScrollBars();
-			Child.RaiseScrollEvent(Child, new ScrollableElementEventArgs(ScrollableElementEventType.Horizontal, diff - Child.ViewportLeft));
+			Child.RaiseScrollEvent(Child, new ScrollableElementEventArgs(ScrollableElementEventType.Horizontal, oldLeft - Child.ViewportLeft));
 		}
 
 		private void HorizontalScrollBar_Scroll(object sender, SimpleScrollbarEventArgs e)
