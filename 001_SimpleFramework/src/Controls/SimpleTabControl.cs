@@ -349,8 +349,8 @@ namespace SimpleFramework.Controls
 
             // Draw Label (header) Text
             // Calculate origin such that the text is vertically centered
-            double vertticalCenter = Math.Max(0, (tabRect.Height - textHeight) / 2);
-            DrawingFunctions.DrawText(drawingContext, labelText, foreground, new SPoint(tabRect.X + textXpadding, tabRect.Y + vertticalCenter));
+            double verticalCenter = Math.Max(0, (tabRect.Height - textHeight) / 2);
+            DrawingFunctions.DrawText(drawingContext, labelText, foreground, new SPoint(tabRect.X + textXpadding, tabRect.Y + verticalCenter));
         }
 
         private SimpleFormattedText CreateLabelText(SimpleTabItem tab)

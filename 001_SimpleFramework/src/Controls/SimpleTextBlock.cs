@@ -41,7 +41,7 @@ namespace SimpleFramework.Controls
 
             // Text and Typeface must be set before drawing, since they are used without null
             // checks.
-            var ft = new SimpleFormattedText(
+            var formattedText = new SimpleFormattedText(
                     textToFormat: Text!,
                     currentCulture: Theme.Current.Culture,
                     typeface: Typeface!,
@@ -52,8 +52,8 @@ namespace SimpleFramework.Controls
                     allowMultipleLines: MaxLineCount > 1
                     );
 
-            double textWidth = ft.Width;
-            double textHeight = ft.Height;
+            double textWidth = formattedText.Width;
+            double textHeight = formattedText.Height;
 
             var offsetAndSize = LayoutFunctions.CalculateOffsetAndSize(Margin,
                 HorizontalAlignment, textWidth, Container.Width,
@@ -63,7 +63,7 @@ namespace SimpleFramework.Controls
             double xPos = locationOffset.X;
             double yPos = locationOffset.Y;
 
-            DrawingFunctions.DrawText(drawingContext, ft!, Foreground!, new SPoint(xPos, yPos));
+            DrawingFunctions.DrawText(drawingContext, formattedText!, Foreground!, new SPoint(xPos, yPos));
 
             drawingContext.Close();
             AddDrawingVisual(visualWrapper, 0);
