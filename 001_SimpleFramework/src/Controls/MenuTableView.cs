@@ -191,16 +191,16 @@ namespace SimpleFramework.Controls
 
             internal override CellStyle? GetCellStyle(int row, int column)
             {
-                SimpleMenuItem r = this.rows[row];
+                SimpleMenuItem menuItem = this.rows[row];
 
                 // The disabled style is checked first, so a disabled separator is drawn with the
                 // disabled style and not the separator style.
-                if (!r.IsEnabled)
+                if (!menuItem.IsEnabled)
                 {
                     return this.disabledStyle;
                 }
 
-                if (r is SimpleMenuSeparator)
+                if (menuItem is SimpleMenuSeparator)
                 {
                     return this.separatorStyle;
                 }
@@ -225,9 +225,9 @@ namespace SimpleFramework.Controls
                 // nothing.
                 if (row >= 0 && row < rows.Count)
                 {
-                    SimpleMenuItem r = rows[row];
+                    SimpleMenuItem menuItem = rows[row];
 
-                    return !(r is SimpleMenuSeparator) && r.IsEnabled;
+                    return !(menuItem is SimpleMenuSeparator) && menuItem.IsEnabled;
                 }
 
                 return false;
@@ -258,7 +258,7 @@ namespace SimpleFramework.Controls
             CellStyle cellStyle
             )
         {
-            double rightArrowHWidth = 4.0;
+            double rightArrowWidth = 4.0;
             double rightArrowHeight = 7.0;
 
             // The padding passed in by the caller is ignored and replaced with a fixed 2 on each
@@ -267,14 +267,14 @@ namespace SimpleFramework.Controls
             rightPadding = leftPadding;
             topPadding = 2.0;
             bottomPadding = topPadding;
-            double contentWidthWithPaddings = rightArrowHWidth + leftPadding + rightPadding;
+            double contentWidthWithPaddings = rightArrowWidth + leftPadding + rightPadding;
             double contentHeightWithPaddings = rightArrowHeight + topPadding + bottomPadding;
 
             // If the cell is smaller than 8 by 11, nothing is drawn, and the caller gets the size
             // needed along with false.
             if (contentWidthWithPaddings > cellWidth || contentHeightWithPaddings > cellHeight)
             {
-                return new DrawingResult(false, new SPoint(), rightArrowHWidth, contentWidthWithPaddings, rightArrowHeight, contentHeightWithPaddings);
+                return new DrawingResult(false, new SPoint(), rightArrowWidth, contentWidthWithPaddings, rightArrowHeight, contentHeightWithPaddings);
             }
 
             // For a 20-by-22 cell, xLeft = 10 - 3.5 - 1 = 5.5 and yTop = 11 + 3.5 = 14.5. Both
@@ -287,10 +287,10 @@ namespace SimpleFramework.Controls
             
             if (!measureOnly)
             {
-                DrawingFunctions.DrawTrianglePointRight(drawingContext, SBrushes.Black, null, pt, rightArrowHWidth, rightArrowHeight);
+                DrawingFunctions.DrawTrianglePointRight(drawingContext, SBrushes.Black, null, pt, rightArrowWidth, rightArrowHeight);
             }
 
-            return new DrawingResult(true, pt, rightArrowHWidth, contentWidthWithPaddings, rightArrowHeight, contentHeightWithPaddings);
+            return new DrawingResult(true, pt, rightArrowWidth, contentWidthWithPaddings, rightArrowHeight, contentHeightWithPaddings);
         }
     }
 }
