@@ -86,12 +86,12 @@ namespace SimpleFramework.Controls
 
 		protected override void OnMouseMove(object sender, SimpleMouseEventArgs e)
 		{
-			SPoint htb = e.GetPosition((SimpleFrameworkElement)sender);
-			ToolBarItem mouse = this.GetMouseOverItem(htb);
+			SPoint position = e.GetPosition((SimpleFrameworkElement)sender);
+			ToolBarItem hoveredItem = this.GetMouseOverItem(position);
 			// Redraws only when the hovered item changes.
-			if (mouse != this.MouseOverItem)
+			if (hoveredItem != this.MouseOverItem)
 			{
-				this.MouseOverItem = mouse;
+				this.MouseOverItem = hoveredItem;
 				this.Refresh();
 			}
 
@@ -196,15 +196,15 @@ namespace SimpleFramework.Controls
 				double hDelta = pt.X - this.lastMouseWindowPos.X;
 				double vDelta = pt.Y - this.lastMouseWindowPos.Y;
 
-				double curMouseWindowLeft = WindowInterface.Current.WindowLeft;
-				double curMouseWindowTop = WindowInterface.Current.WindowTop;
+				double oldWindowLeft = WindowInterface.Current.WindowLeft;
+				double oldWindowTop = WindowInterface.Current.WindowTop;
 
-				WindowInterface.Current.WindowLeft = curMouseWindowLeft + hDelta;
-				WindowInterface.Current.WindowTop = curMouseWindowTop + vDelta;
+				WindowInterface.Current.WindowLeft = oldWindowLeft + hDelta;
+				WindowInterface.Current.WindowTop = oldWindowTop + vDelta;
 
 				// Get new mouse position now that the window has moved
-				double hActualDelta = WindowInterface.Current.WindowLeft - curMouseWindowLeft;
-				double vActualDelta = WindowInterface.Current.WindowTop - curMouseWindowTop;   
+				double hActualDelta = WindowInterface.Current.WindowLeft - oldWindowLeft;
+				double vActualDelta = WindowInterface.Current.WindowTop - oldWindowTop;   
 				
 				// The anchor is shifted by the actual window movement so the next delta is
 				// measured relative to the moved window. This prevents the window from drifting
