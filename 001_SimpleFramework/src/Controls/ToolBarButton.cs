@@ -151,36 +151,35 @@ namespace SimpleFramework.Controls
 
 			if (this.Image != null)
 			{
-				// Despite its name, this is a vertical offset that centres the image in the button
-				// height.
-				double contentLeft = (this.Bounds.Height - this.ImageHeight) / 2;
-				SPoint pt = new SPoint(left, top + contentLeft);
-				this.Image.DrawImage(drawingContext, pt, this.IsEnabled);
+				// This vertical offset centres the image in the button height.
+				double imageOffsetY = (this.Bounds.Height - this.ImageHeight) / 2;
+				SPoint imageTopLeft = new SPoint(left, top + imageOffsetY);
+				this.Image.DrawImage(drawingContext, imageTopLeft, this.IsEnabled);
 				left += this.ImageWidth + padding;
 			}
 
 			if (this.Label != null)
 			{
-				double contentTop2 = (this.Bounds.Height - textHeight) / 2;
-				SPoint pt2 = new SPoint(left, top + contentTop2);
-				DrawingFunctions.DrawText(drawingContext, fText, fgBrush, pt2);
+				double textOffsetY = (this.Bounds.Height - textHeight) / 2;
+				SPoint textTopLeft = new SPoint(left, top + textOffsetY);
+				DrawingFunctions.DrawText(drawingContext, fText, fgBrush, textTopLeft);
 				left += textWidth + padding;
 			}
 
 			if (this.ShowMenuDropDownArrow)
 			{
-				SBrush fgdrop;
+				SBrush arrowBrush;
 				if (!IsEnabled)
 				{
-					fgdrop = this.parent.DisabledForegroundBrush;
+					arrowBrush = this.parent.DisabledForegroundBrush;
 				}
 				else
 				{
-					fgdrop = this.parent.ForegroundBrush;
+					arrowBrush = this.parent.ForegroundBrush;
 				}
 
 				// The arrow is drawn 6 wide and 4 high at the button's vertical middle.
-				DrawingFunctions.DrawTrianglePointDown(drawingContext, fgdrop, null,
+				DrawingFunctions.DrawTrianglePointDown(drawingContext, arrowBrush, null,
 				   new SPoint(left, top + this.Bounds.Height / 2), 6, 4);
 			}
 
