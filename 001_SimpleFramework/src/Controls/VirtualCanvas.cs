@@ -248,9 +248,9 @@ namespace SimpleFramework.Controls
             // vertical grid before each is extended on its own.
             double firstTileTop = firstColumn.First.Top;
 
-            // The 0.000001 tolerance keeps floating-point error from adding or dropping a tile
+            // The Cmp.EPSILON tolerance keeps floating-point error from adding or dropping a tile
             // whose edge lies exactly on the viewport edge.
-            while (firstColumn.Left > viewportLeft + 0.000001)
+            while (firstColumn.Left > viewportLeft + Cmp.EPSILON)
             {
                 TileColumn tileColumn = CreateColumn(firstColumn.Left - tileWidth, firstTileTop);
                 tileColumn.Next = firstColumn;
@@ -266,7 +266,7 @@ namespace SimpleFramework.Controls
             double columnTileWidth = tileWidth;
             double curRight = lastColumn.Left + tileWidth;
 
-            while (curRight < viewportRight - 0.000001)
+            while (curRight < viewportRight - Cmp.EPSILON)
             {
                 TileColumn tileColumn = CreateColumn(lastColumn.Left + tileWidth, firstTileTop);
 
@@ -282,14 +282,14 @@ namespace SimpleFramework.Controls
 
             // A column is dropped only when its right edge lies fully left of the viewport. A
             // column the viewport only partly covers stays.
-            while (firstColumn.Left + tileWidth < viewportLeft - 0.000001)
+            while (firstColumn.Left + tileWidth < viewportLeft - Cmp.EPSILON)
             {
                 RemoveTileColumn(firstColumn);
                 firstColumn = firstColumn.Next;
                 firstColumn.Prev = null;
             }
 
-            while (curRight - columnTileWidth > viewportRight + 0.000001)
+            while (curRight - columnTileWidth > viewportRight + Cmp.EPSILON)
             {
                 RemoveTileColumn(lastColumn);
                 lastColumn = lastColumn.Prev;
@@ -319,7 +319,7 @@ namespace SimpleFramework.Controls
 
             // Tiles are added above and below before trimming, which keeps First and Last non-null
             // throughout.
-            while (column.First.Top > viewportTop + 0.000001)
+            while (column.First.Top > viewportTop + Cmp.EPSILON)
             {
                 Tile tile = CreateNewTile(column.Left, column.First.Top - tileHeight);
                 tile.Next = column.First;
@@ -332,7 +332,7 @@ namespace SimpleFramework.Controls
 
             double curBottom = column.Last.Top + tileHeight;
 
-            while (curBottom < viewportBottom - 0.000001)
+            while (curBottom < viewportBottom - Cmp.EPSILON)
             {
                 Tile tile = CreateNewTile(column.Left, column.Last.Top + tileHeight);
                 tile.Prev = column.Last;
@@ -345,14 +345,14 @@ namespace SimpleFramework.Controls
                 curBottom += columnTileHeight;
             }
 
-            while (column.First.Top + tileHeight < viewportTop - 0.000001)
+            while (column.First.Top + tileHeight < viewportTop - Cmp.EPSILON)
             {
                 RemoveTile(column.First);
                 column.First = column.First.Next;
                 column.First.Prev = null;
             }
 
-            while (curBottom - columnTileHeight > viewportBottom + 0.000001)
+            while (curBottom - columnTileHeight > viewportBottom + Cmp.EPSILON)
             {
                 RemoveTile(column.Last);
                 column.Last = column.Last.Prev;
